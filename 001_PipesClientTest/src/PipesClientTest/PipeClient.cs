@@ -1,0 +1,111 @@
+using System;
+using System.Text;
+using System.IO.Pipes;
+using System.Threading;
+
+namespace PipesClientTest
+{
+    class PipeClient
+    {
+        public event DelegateMessageClient PipeMessage;
+
+
+        private string strSend;
+        private string strRetrun;
+        private static ManualResetEvent waitHandle;
+        public bool Send(string SendStr, string PipeName, int TimeOut=1000)
+        {
+            bool bWork = false;
+            try
+            {
+                NamedPipeClientStream npc = new NamedPipeClientStream(@".", PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
+                npc.Connect(TimeOut);
+                //將命令字串轉成byte後送出去
+                strSend = SendStr;
+                byte[] bSend = Encoding.UTF8.GetBytes(SendStr);
+
+                npc.BeginWrite(bSend, 0, bSend.Length, new AsyncCallback(AsyncSend), npc);
+                bWork=true;
+
+            }
+            catch (TimeoutException er)
+            {
+               
+            }
+            return bWork;
+        }
+
+        //第一個非同步的儲存函式
+        private void AsyncSend(IAsyncResult iar)
+        {
+            try
+            {
+                NamedPipeClientStream st = (NamedPipeClientStream)iar.AsyncState;
+                st.EndWrite(iar);
+                st.Flush();
+                byte[] rBuffer = new byte[4096];
+                int k = st.Read(rBuffer, 0, 4096);
+
+                string aaa = Encoding.UTF8.GetString(rBuffer, 0, k);
+
+                //利用事件回傳回應值
+                PipeMessage(strSend, aaa);
+                //關閉串流
+                st.Close();
+                st.Dispose();
+            }
+            catch (Exception er)
+            {
+               
+            }
+        }
+
+        public string SendAndGet(string SendStr, string PipeName, int TimeOut = 1000)
+        {
+            strRetrun = "";
+            try
+            {
+                NamedPipeClientStream npc = new NamedPipeClientStream(@".", PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
+                npc.Connect(TimeOut);
+                //將命令字串轉成byte後送出去
+                strSend = SendStr;
+                byte[] bSend = Encoding.UTF8.GetBytes(SendStr);
+
+                waitHandle = new ManualResetEvent(false);
+                npc.BeginWrite(bSend, 0, bSend.Length, new AsyncCallback(AsyncSend2), npc);
+                waitHandle.WaitOne(2000);
+
+            }
+            catch (TimeoutException er)
+            {
+
+            }
+            return strRetrun;
+        }
+
+        private void AsyncSend2(IAsyncResult iar)
+        {
+            try
+            {
+                NamedPipeClientStream st = (NamedPipeClientStream)iar.AsyncState;
+                st.EndWrite(iar);
+                st.Flush();
+                byte[] rBuffer = new byte[4096];
+                int k=st.Read(rBuffer, 0, 4096);
+
+                string aaa = Encoding.UTF8.GetString(rBuffer, 0, k);
+
+                //關閉串流
+                st.Close();
+                st.Dispose();
+
+                strRetrun = aaa;
+                waitHandle.Set();
+            }
+            catch (Exception er)
+            {
+
+            }
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Text;
+using System.IO.Pipes;
+using System.Security.AccessControl;
+
+namespace PipesServerTest
+{
+    class PipeServer
+    {
+        //管道名稱
+        private string _pipeName;
+
+        public event DelegateMessageServer PipeMessage;
+
+        //等待連線(管道名稱)
+        public void Listen(string PipeName)
+        {
+            try
+            {
+                this._pipeName = PipeName;
+
+                System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
+                PipeSecurity ps = new PipeSecurity();
+                PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                ps.AddAccessRule(par);
+                ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
+               
+                //建構通道
+                NamedPipeServerStream pipeServer = new NamedPipeServerStream(PipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps);
+            
+
+                //開始監聽
+                pipeServer.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer);
+            }
+            catch (Exception er)
+            {
+                return;
+            }
+        }
+
+       
+        //一接到通訊請求後的回呼
+        private void WaitForConnectionCallBack(IAsyncResult iar)
+        {
+            try
+            {   
+                //線接中...
+              NamedPipeServerStream pipeServer = (NamedPipeServerStream)iar.AsyncState;
+              pipeServer.EndWaitForConnection(iar);
+              
+              byte[] buffer = new byte[4096];
+              //唸入
+              int added = pipeServer.Read(buffer, 0, 4096);
+              string sReturn = Encoding.UTF8.GetString(buffer, 0, added);
+
+                string aaa = PipeMessage(sReturn);
+
+                //回傳
+                byte[] buffer2 = Encoding.UTF8.GetBytes(aaa);
+                pipeServer.Write(buffer2, 0, buffer2.Length);
+                pipeServer.Flush();
+                //等候客戶端讀取完畢
+                pipeServer.WaitForPipeDrain();
+              pipeServer.Close();
+              pipeServer = null;
+
+
+                //--------------------------開始等待下一次連線  
+                System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
+                PipeSecurity ps = new PipeSecurity();
+                PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                ps.AddAccessRule(par);
+                ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
+                NamedPipeServerStream pipeServer2 = new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps);
+                pipeServer2.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer2);
+            }
+            catch (Exception er)
+            {
+                return;
+            }
+        }
+
+
+    }
+}

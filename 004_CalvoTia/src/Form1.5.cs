@@ -1,0 +1,73 @@
+using System;
+using System.IO.Compression;
+using System.Net.NetworkInformation;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using RALSABEXCommon;
+using Interfaces;
+using Newtonsoft.Json;
+using RALSABEXCommon.gRPC;
+using System.Runtime.Remoting;
+using CalvoTia;
+using System.Web;
+using Grpc.Core;
+using gRPCPeripheryServer;
+
+namespace CalvoTia
+{
+    public partial class Form1 : Form
+    {
+        /// <summary>
+        /// Picks the first job in queue order that is due, so a later job is never chosen over an
+        /// earlier due one; currJob is left unchanged when this returns false.
+        /// </summary>
+        private bool CheckDoJobQueue()
+        {
+            bool ret = false;
+            string countObj = JobData.count.ToString();
+            int resCount = Convert.ToInt32(countObj);
+
+            for (int i = 0; i < resCount; i++)
+            {
+                string schedule_time = JobData.data[i].parameters.schedule_time;
+
+                // A job with no schedule is due at once.
+                if (String.IsNullOrEmpty(schedule_time))
+                {
+                    currJob = JobData.data[i];
+                    ret = true;
+                    break;
+                }
+                // Throws FormatException if the schedule text is not a date; parsed in local time
+                // to match DateTime.Now.
+                DateTime AC_time = System.Convert.ToDateTime(schedule_time);
+                // A job whose time is exactly now counts as due.
+                if ((DateTime.Now - AC_time).TotalSeconds >= 0)
+                {
+                    currJob = JobData.data[i];
+                    ret = true;
+                    break;
+                }
+            }
+            return ret;
+        }
+
+        private string ParserErrorMessage(string strErrorMessage)
+        {
+            string ret = "";
+
+            // Matches non-empty text between brackets that holds no bracket itself; "a [x [y] z]"
+            // yields "y".
+            var testRegex1 = "\\[([^\\[\\]]+)\\]";
+            MatchCollection matchResult1 = Regex.Matches(strProcessAsyncOutput, testRegex1);
+            // Each match overwrites the last, so the final bracketed text wins; "" when none.
+            foreach (var item1 in matchResult1)
+            {
+                ret = ((Match)item1).Groups[1].Value;
+            }
+
+            return ret;
+        }
+    }
+}
