@@ -10,6 +10,9 @@ namespace PipesServerTest
         //管道名稱
         private string _pipeName;
 
+        //The pipe ACL and WaitForPipeDrain work only on Windows (Mono throws on both)
+        private static readonly bool bWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+
         public event DelegateMessageServer PipeMessage;
 
         //等待連線(管道名稱)
@@ -21,12 +24,16 @@ namespace PipesServerTest
 
                 System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
                 PipeSecurity ps = new PipeSecurity();
-                PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
-                ps.AddAccessRule(par);
-                ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
+                if (bWindows)
+                {
+                    PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                    ps.AddAccessRule(par);
+                    ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
+                }
                
                 //建構通道
-                NamedPipeServerStream pipeServer = new NamedPipeServerStream(PipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps);
+                NamedPipeServerStream pipeServer = bWindows ? new NamedPipeServerStream(PipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps)
+                    : new NamedPipeServerStream(PipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
             
 
                 //開始監聽
@@ -60,7 +67,8 @@ namespace PipesServerTest
                 pipeServer.Write(buffer2, 0, buffer2.Length);
                 pipeServer.Flush();
                 //等候客戶端讀取完畢
-                pipeServer.WaitForPipeDrain();
+                if (bWindows)
+                    pipeServer.WaitForPipeDrain();
               pipeServer.Close();
               pipeServer = null;
 
@@ -68,10 +76,14 @@ namespace PipesServerTest
                 //--------------------------開始等待下一次連線  
                 System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
                 PipeSecurity ps = new PipeSecurity();
-                PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
-                ps.AddAccessRule(par);
-                ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
-                NamedPipeServerStream pipeServer2 = new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps);
+                if (bWindows)
+                {
+                    PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                    ps.AddAccessRule(par);
+                    ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
+                }
+                NamedPipeServerStream pipeServer2 = bWindows ? new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps)
+                    : new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
                 pipeServer2.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer2);
             }
             catch (Exception er)
