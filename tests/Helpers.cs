@@ -16,6 +16,18 @@ namespace SuiteTests
             return strDir;
         }
 
+        public static bool WaitUntil(Func<bool> condition, int nSeconds)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.Elapsed.TotalSeconds < nSeconds)
+            {
+                if (condition())
+                    return true;
+                System.Threading.Thread.Sleep(100);
+            }
+            return condition();
+        }
+
         // Runs a built program under mono in the given working folder; returns its output.
         public static string Run(string strProgram, string strArgs, string strWorkDir)
         {
@@ -32,6 +44,52 @@ namespace SuiteTests
                 p.WaitForExit();
                 return strOutput;
             }
+        }
+    }
+}
+
+namespace SuiteTests
+{
+    // A built program started under mono in its own working folder; its output is collected
+    // and the process is killed on Dispose.
+    class MonoProcess : IDisposable
+    {
+        readonly Process p;
+        readonly System.Text.StringBuilder sbOutput = new System.Text.StringBuilder();
+
+        public MonoProcess(string strProgram, string strArgs, string strWorkDir)
+        {
+            var psi = new ProcessStartInfo("mono", String.Format("\"{0}\" {1}", Path.Combine(Helpers.OutDir, strProgram), strArgs))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = strWorkDir
+            };
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            p = new Process { StartInfo = psi };
+            p.OutputDataReceived += (s, e) => { lock (sbOutput) sbOutput.AppendLine(e.Data); };
+            p.ErrorDataReceived += (s, e) => { lock (sbOutput) sbOutput.AppendLine(e.Data); };
+            p.Start();
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+        }
+
+        public string Output { get { lock (sbOutput) return sbOutput.ToString(); } }
+
+        public bool HasExited { get { return p.HasExited; } }
+
+        public int ExitCode { get { return p.ExitCode; } }
+
+        // Waits until the output holds strText; false after the timeout.
+        public bool WaitFor(string strText, int nSeconds = 20)
+        {
+            return Helpers.WaitUntil(() => Output.Contains(strText), nSeconds);
+        }
+
+        public void Dispose()
+        {
+            try { if (!p.HasExited) { p.Kill(); p.WaitForExit(5000); } } catch (Exception) { }
         }
     }
 }

@@ -1,15 +1,14 @@
 using System;
 using Grpc.Core;
-using gRPCAlarmServer;
-using gRPCEdgeServer;
+using GRPCAlarmServer;
+using GRPCEdgeServer;
 using System.Timers;
 using Newtonsoft.Json.Linq;
 
 namespace ZendaLia
 {
-    internal class Program
+    internal partial class Program
     {
-        private static dynamic AlarmData;
         public static bool UpdateAlarmData(dynamic alarm)
         {
             bool match = false;

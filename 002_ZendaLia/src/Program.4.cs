@@ -1,6 +1,6 @@
 using Grpc.Core;
-using gRPCAlarmServer;
-using gRPCEdgeServer;
+using GRPCAlarmServer;
+using GRPCEdgeServer;
 using System;
 using System.IO;
 

@@ -1,4 +1,3 @@
-using ZendaLia.gRPCDeviceData;
 using Grpc.Core;
 using Newtonsoft.Json;
 using System;

@@ -61,10 +61,10 @@ namespace ZendaLia
                 channel.ShutdownAsync().Wait();
 
                 dynamic estResp = JsonConvert.DeserializeObject(reply.Message.ToString());
-                string reply_status = estResp.return_status.returns;
+                string reply_status = estResp.returns.return_status;
 
-                // Only an exact, case-sensitive "ok" counts as success; a missing return_status
-                // field throws and is logged by the catch.
+                // Only an exact, case-sensitive "ok" counts as success; a missing returns field
+                // throws and is logged by the catch.
                 if (string.Compare(reply_status, "ok") == 0)
                 {
                     RawLog(string.Format("SendIOTMessage OK!!!"));

@@ -2,23 +2,17 @@ using System;
 using System.Timers;
 using System.IO;
 using Newtonsoft.Json;
-using Ansi;
 
 using Grpc.Core;
 
-using gRPCAlarmService;
-using gRPCEdgeService;
-
-using gRPCEdgeServer;
-using gRPCAlarmServer;
+using GRPCEdgeServer;
+using GRPCAlarmServer;
 
 
 namespace ZendaLia
 {
     partial class Program
     {
-        private static Timer _TimersTimer;
-
         static dynamic AlarmData;
 
         /// <summary>
