@@ -67,6 +67,7 @@ namespace SuiteTests
                 WorkingDirectory = strWorkDir
             };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["PATH"] = Path.Combine(Helpers.OutDir, "..", "stubs", "bin") + ":" + Environment.GetEnvironmentVariable("PATH");
             p = new Process { StartInfo = psi };
             p.OutputDataReceived += (s, e) => { lock (sbOutput) sbOutput.AppendLine(e.Data); };
             p.ErrorDataReceived += (s, e) => { lock (sbOutput) sbOutput.AppendLine(e.Data); };
@@ -91,5 +92,36 @@ namespace SuiteTests
         {
             try { if (!p.HasExited) { p.Kill(); p.WaitForExit(5000); } } catch (Exception) { }
         }
+    }
+}
+
+namespace SuiteTests
+{
+    // A pipe server that records what the programs send to a pipe (one per name for the whole
+    // run: a pipe server is never closed).
+    class PipeRecorder
+    {
+        static readonly System.Collections.Generic.Dictionary<string, PipeRecorder> recorders = new System.Collections.Generic.Dictionary<string, PipeRecorder>();
+        public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+        public Func<string, string> Reply = (strMessage) => "ok";
+        PipesServerTest.PipeServer server;
+
+        public static PipeRecorder For(string strPipeName)
+        {
+            lock (recorders)
+            {
+                PipeRecorder recorder;
+                if (!recorders.TryGetValue(strPipeName, out recorder))
+                {
+                    recorder = recorders[strPipeName] = new PipeRecorder { server = new PipesServerTest.PipeServer() };
+                    recorder.server.PipeMessage += (strMessage) => { lock (recorder.Messages) recorder.Messages.Add(strMessage); return recorder.Reply(strMessage); };
+                    recorder.server.Listen(strPipeName);
+                }
+                lock (recorder.Messages) recorder.Messages.Clear();
+                return recorder;
+            }
+        }
+
+        public string[] Received { get { lock (Messages) return Messages.ToArray(); } }
     }
 }

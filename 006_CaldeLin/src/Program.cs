@@ -210,7 +210,7 @@ namespace CaldeLin
 				if (String.Compare(strCommand, "connect-ap") == 0) {
 					Console.WriteLine("connect-ap");
 					strRemoteAutoParing = json.parameters.paringConfig.autoParing;
-					strRemotePared = json.parameters.paringConfig.strPared;
+					strRemotePared = json.parameters.paringConfig.pared;
 					strRemoteSSID = json.parameters.paringConfig.ssid;
 					strRemoteKey = json.parameters.paringConfig.key;
                     string strHexString = ConvertHexString(strRemoteSSID);
