@@ -97,14 +97,14 @@ namespace SuiteTests
 
 namespace SuiteTests
 {
-    // A pipe server that records what the programs send to a pipe (one per name for the whole
-    // run: a pipe server is never closed).
+    // A pipe server that records what the programs send to a pipe: one per name for the whole run
+    // (a pipe server is never closed, and under Mono the servers of one name in one process share
+    // a socket). For() clears what was recorded and the reply.
     class PipeRecorder
     {
         static readonly System.Collections.Generic.Dictionary<string, PipeRecorder> recorders = new System.Collections.Generic.Dictionary<string, PipeRecorder>();
-        public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
-        public Func<string, string> Reply = (strMessage) => "ok";
-        PipesServerTest.PipeServer server;
+        readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+        public Func<string, string> Reply;
 
         public static PipeRecorder For(string strPipeName)
         {
@@ -113,11 +113,13 @@ namespace SuiteTests
                 PipeRecorder recorder;
                 if (!recorders.TryGetValue(strPipeName, out recorder))
                 {
-                    recorder = recorders[strPipeName] = new PipeRecorder { server = new PipesServerTest.PipeServer() };
-                    recorder.server.PipeMessage += (strMessage) => { lock (recorder.Messages) recorder.Messages.Add(strMessage); return recorder.Reply(strMessage); };
-                    recorder.server.Listen(strPipeName);
+                    recorder = recorders[strPipeName] = new PipeRecorder();
+                    var server = new PipesServerTest.PipeServer();
+                    server.PipeMessage += (strMessage) => { lock (recorder.Messages) recorder.Messages.Add(strMessage); return recorder.Reply(strMessage); };
+                    server.Listen(strPipeName);
                 }
                 lock (recorder.Messages) recorder.Messages.Clear();
+                recorder.Reply = (strMessage) => "ok";
                 return recorder;
             }
         }

@@ -49,10 +49,10 @@ namespace PipesServerTest
         //一接到通訊請求後的回呼
         private void WaitForConnectionCallBack(IAsyncResult iar)
         {
+            NamedPipeServerStream pipeServer = (NamedPipeServerStream)iar.AsyncState;
             try
             {   
                 //線接中...
-              NamedPipeServerStream pipeServer = (NamedPipeServerStream)iar.AsyncState;
               pipeServer.EndWaitForConnection(iar);
               
               byte[] buffer = new byte[4096];
@@ -63,17 +63,21 @@ namespace PipesServerTest
                 string aaa = PipeMessage(sReturn);
 
                 //回傳
-                byte[] buffer2 = Encoding.UTF8.GetBytes(aaa);
+                byte[] buffer2 = Encoding.UTF8.GetBytes(aaa ?? "");
                 pipeServer.Write(buffer2, 0, buffer2.Length);
                 pipeServer.Flush();
                 //等候客戶端讀取完畢
                 if (bWindows)
                     pipeServer.WaitForPipeDrain();
-              pipeServer.Close();
-              pipeServer = null;
+            }
+            catch (Exception er)
+            {
+                //a failed exchange (the client went away) still goes on to the next connection
+            }
 
-
-                //--------------------------開始等待下一次連線  
+            try
+            {
+                //--------------------------開始等待下一次連線 (before this one closes: under Mono the pipe's socket goes with its last instance)
                 System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
                 PipeSecurity ps = new PipeSecurity();
                 if (bWindows)
@@ -89,6 +93,11 @@ namespace PipesServerTest
             catch (Exception er)
             {
                 return;
+            }
+            finally
+            {
+              pipeServer.Close();
+              pipeServer = null;
             }
         }
 

@@ -1795,7 +1795,8 @@ namespace TaltaTo
                 bLanuchBySystemAccount = true;
             }
 
-            if (WindowsIdentity.GetCurrent().Name.IndexOf("Sys") >= 0)
+            //root is the system account of a Unix machine
+            if (WindowsIdentity.GetCurrent().Name.IndexOf("Sys") >= 0 || String.Compare(WindowsIdentity.GetCurrent().Name, "root") == 0)
             {
                 bLanuchBySystemAccount = true;
             }
@@ -1810,6 +1811,7 @@ namespace TaltaTo
             {
                 ErrorLog(String.Format("TaltaTo Program Exit, Current not support launch by user account !!!!!!!! PID={0}", System.Diagnostics.Process.GetCurrentProcess().Id));
                 this.Close();
+                return;
             }
 
             System.Diagnostics.Process.GetCurrentProcess().PriorityClass = System.Diagnostics.ProcessPriorityClass.High;
@@ -1907,6 +1909,8 @@ namespace TaltaTo
 
         private void quitSystem()
         {
+            //Under X11 the minimized state arrives later, so Form1FormClosing also checks bQuitSystem
+            bQuitSystem = true;
             this.WindowState = FormWindowState.Minimized;
             _TimersTimer.Stop();
             _TimersTimer.Close();
@@ -1926,7 +1930,7 @@ namespace TaltaTo
 
         private void Form1FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (this.WindowState != FormWindowState.Minimized)
+            if (this.WindowState != FormWindowState.Minimized && bQuitSystem == false)
             {
                 e.Cancel = true;
                 this.Visible = false;
