@@ -341,10 +341,15 @@ namespace CalvoTia
         }
         private void onlineUpdateToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            pictureBox_OnlineUpdate_Click(sender, e);
         }
 
         private void onlineUpdateSilentToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if ((bEdgeUpdate))
+            {
+                RunUpdateFromRALSABEXUpdater(true, true);
+            }
         }
         /// <summary>
         /// Force-kills every process named exactly "frpc", matched case-sensitively, through

@@ -7,12 +7,7 @@ using Newtonsoft.Json.Linq;
 using Grpc.Core;
 using RALSABEXCommon;
 using Interfaces;
-using gRPCPluginServer;
-using gRPCPluginServer.Models;
-using gRPCPluginServer.Services;
-using gRPCPeripheryServer.Services;
-using gRPCAlarmServer.Services;
-using gRPCEdgeServer.Services;
+using GRPCPluginServer;
 
 namespace CalvoTia
 {

@@ -17,7 +17,6 @@ namespace CalvoTia
         /// Dynamic registry object; the methods below expect a "count" field and a "data" array
         /// whose entries carry plugin_name and update_timestamp.
         /// </summary>
-        static  dynamic PluginData;
 
         
         public static bool UpdateHeartbeat(string plugin_name,Int64 update_timestamp)

@@ -154,6 +154,7 @@ namespace CalvoTia
             // notifyIcon1
             // 
             notifyIcon1.BalloonTipText = "RALSABEX Edge Service";
+            notifyIcon1.ContextMenuStrip = contextMenuStrip1;
             notifyIcon1.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyIcon1.Icon")));
             notifyIcon1.Text = "RALSABEX Edge Service";
             notifyIcon1.Visible = true;

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
-using AppAgent;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CommonUtils;
 using System.Threading;
 using RALSABEXCommon;
 

@@ -6,15 +6,14 @@ using System.Data;
 using System.Web;
 using System.IO.Pipes;
 using Grpc.Core;
-using AlarmServer;
-using EdgeServer;
-using PeripheryServer;
+using GRPCAlarmServer;
+using GRPCEdgeServer;
+using GRPCPeripheryServer;
 using Newtonsoft.Json;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting;
 using Google.Protobuf.WellKnownTypes;
-using static Google.Protobuf.WellKnownTypes.Struct.Types;
 
 namespace CalvoTia
 {

@@ -7,8 +7,8 @@ using System.Windows.Forms;
 using System.Timers;
 using RALSABEXCommon;
 using Newtonsoft.Json;
-using gRPCEdgeServer;
-using gRPCPluginServer;
+using GRPCEdgeServer;
+using GRPCPluginServer;
 
 namespace CalvoTia
 {
@@ -16,14 +16,6 @@ namespace CalvoTia
     {
 
         private System.Timers.Timer _PluginHeartBeatTimer = new System.Timers.Timer();
-        private bool bTimerEntryDebugMessage = false;
-        public static string strSerialNumber;
-        static private dynamic PluginData;
-        /// <summary>
-        /// In milliseconds; also the staleness limit, so timestamps from GetTimeStamp must use the
-        /// same unit for the comparison to hold.
-        /// </summary>
-        private int PluginHeartBeatTimer_interval = 60000;
         /// <summary>
         /// Marks each plugin "stop" once its last report is older than the interval and "start"
         /// when it is within it, sending a message only when the state changes.

@@ -7,12 +7,11 @@ using System.Xml.Serialization;
 using RALSABEXCommon;
 using Interfaces;
 using Newtonsoft.Json;
-using RALSABEXCommon.gRPC;
 using System.Runtime.Remoting;
 using CalvoTia;
 using System.Web;
 using Grpc.Core;
-using gRPCPeripheryServer;
+using GRPCPeripheryServer;
 
 namespace CalvoTia
 {

@@ -22,7 +22,6 @@ namespace CalvoTia
         int InitState = 0;
 
         private System.Timers.Timer _TimersTimer;
-        private System.Timers.Timer _PluginHeartBeatTimer;
 
         private bool bRALSABEXServiceIPCOK = false;
         private Interfaces.IMyControler RALSABEXServicecounter;
@@ -78,6 +77,24 @@ namespace CalvoTia
 
         private RALSABEXComm MyComm;
 
+        /// <summary>
+        /// The Win32 tree view item (TVITEM) that TVM_SETITEM takes.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        private struct TVITEM
+        {
+            public int mask;
+            public IntPtr hItem;
+            public int state;
+            public int stateMask;
+            public IntPtr pszText;
+            public int cchTextMax;
+            public int iImage;
+            public int iSelectedImage;
+            public int cChildren;
+            public IntPtr lParam;
+        }
+
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         private static extern IntPtr SendMessage(IntPtr hWnd, int Msg,
                                         IntPtr wParam, ref TVITEM lParam);
@@ -112,18 +129,18 @@ namespace CalvoTia
             }
         }
 
-        private static object JobData = null;
+        private static dynamic JobData = null;
 
         private object currJob = null;
         private List<string> vhDeviceList = new List<string>();
         private string vhServerName = "";
         private bool bShowStart = false;
-        private static object PluginData = null;
+        private static dynamic PluginData = null;
         /// <summary>
         /// Static and shared, so ports listed here stay listed across form instances.
         /// </summary>
         public static List<int> listAllocatePorts = new List<int>();
-        private static object SNConfigData = null;
+        private static dynamic SNConfigData = null;
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.NotifyIcon notifyIcon1;

@@ -31,6 +31,12 @@ namespace CalvoTia
             // The list includes this process itself, so a count above 1 means another copy with
             // the same process name is already running.
             Process[] ps = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName);
+            // Under Mono another copy is listed by the runtime's name: find the copies by the mono command line that runs this program
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                string strExe = System.IO.Path.GetFileName(System.Reflection.Assembly.GetEntryAssembly().Location);
+                ps = Array.FindAll(Process.GetProcesses(), p => { try { string[] cmd = System.IO.File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0'); return System.IO.Path.GetFileName(cmd[0]).StartsWith("mono") && Array.Exists(cmd, a => System.IO.Path.GetFileName(a) == strExe); } catch (Exception) { return false; } });
+            }
            
 
 

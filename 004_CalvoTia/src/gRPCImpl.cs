@@ -22,7 +22,7 @@ namespace CalvoTia
                 string strSubID = "";
                 string strPluginName = obj.parameters.plugin_name;
                 
-                if (Form1.GetPluginData(strPluginName, out strSubID, out strListenPort, out strHeartbeatInterval) == false)
+                if (Form1.GetPluginData(strPluginName, ref strSubID, ref strListenPort, ref strHeartbeatInterval) == false)
                 {
                     port = Form1.FindAvailablePort(49152, 65535);
                     strListenPort = Convert.ToString(port);
@@ -62,7 +62,7 @@ namespace CalvoTia
                 string strSubID = "";
                 string strListenPort = "";
                 string strHeartbeatInterval = "";
-                if (Form1.GetPluginData(strPluginName, out strSubID, out strListenPort, out strHeartbeatInterval) == false)
+                if (Form1.GetPluginData(strPluginName, ref strSubID, ref strListenPort, ref strHeartbeatInterval) == false)
                 {
                     strSubID = "12345678";
                 }
@@ -81,7 +81,7 @@ namespace CalvoTia
                 string strSubID = "";
                 string strListenPort = "";
                 string strHeartbeatInterval = "";
-                if (Form1.GetPluginData(strPluginName, out strSubID, out strListenPort, out strHeartbeatInterval) == false)
+                if (Form1.GetPluginData(strPluginName, ref strSubID, ref strListenPort, ref strHeartbeatInterval) == false)
                 {
                     strSubID = "12345678";
                 }
