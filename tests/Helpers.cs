@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+[assembly: Xunit.TestCollectionOrderer("SuiteTests.CalvoTiaLastOrderer", "SuiteTests")]
+
 namespace SuiteTests
 {
     static class Helpers
@@ -125,5 +127,18 @@ namespace SuiteTests
         }
 
         public string[] Received { get { lock (Messages) return Messages.ToArray(); } }
+    }
+}
+
+namespace SuiteTests
+{
+    // CalvoTia's tests go last: the CalvoTia they start takes the pipe "CalvoTiaPipe" over from
+    // the recorder this process serves it with, for the rest of the run.
+    public class CalvoTiaLastOrderer : Xunit.ITestCollectionOrderer
+    {
+        public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> testCollections)
+        {
+            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTia") ? 1 : 0);
+        }
     }
 }
