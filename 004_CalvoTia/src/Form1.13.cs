@@ -13,10 +13,6 @@ namespace CalvoTia
     {
 
         
-        /// <summary>
-        /// Dynamic registry object; the methods below expect a "count" field and a "data" array
-        /// whose entries carry plugin_name and update_timestamp.
-        /// </summary>
 
         
         public static bool UpdateHeartbeat(string plugin_name,Int64 update_timestamp)

@@ -17,6 +17,10 @@ namespace CalvoTia
 {
     public partial class Form1 : Form
     {
+        /// <summary>
+        /// In milliseconds; also the staleness limit, so timestamps from GetTimeStamp must use the
+        /// same unit for the comparison to hold.
+        /// </summary>
         private int PluginHeartBeatTimer_interval = 10000; //ms
         int shellProcessTimeout = 60000;    //ms
 

@@ -135,6 +135,10 @@ namespace CalvoTia
         private List<string> vhDeviceList = new List<string>();
         private string vhServerName = "";
         private bool bShowStart = false;
+        /// <summary>
+        /// Dynamic registry object; the methods below expect a "count" field and a "data" array
+        /// whose entries carry plugin_name and update_timestamp.
+        /// </summary>
         private static dynamic PluginData = null;
         /// <summary>
         /// Static and shared, so ports listed here stay listed across form instances.
