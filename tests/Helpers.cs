@@ -132,13 +132,14 @@ namespace SuiteTests
 
 namespace SuiteTests
 {
-    // CalvoTia's tests go last: the CalvoTia they start takes the pipe "CalvoTiaPipe" over from
-    // the recorder this process serves it with, for the rest of the run.
+    // TaltaTo's forms in this process come after the tests that start TaltaTo.exe, and CalvoTia's
+    // tests go last: the CalvoTia they start takes the pipe "CalvoTiaPipe" over from the recorder
+    // this process serves it with, for the rest of the run.
     public class CalvoTiaLastOrderer : Xunit.ITestCollectionOrderer
     {
         public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> testCollections)
         {
-            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTia") ? 1 : 0);
+            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTia") ? 2 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
         }
     }
 }

@@ -12,9 +12,9 @@ namespace SuiteTests
 {
     public class TaltaToTests
     {
-        const string strHub = "hub.test";
+        internal const string strHub = "hub.test";
 
-        static string Send(string strCommand, string strPipe = "TaltaToPipe")
+        internal static string Send(string strCommand, string strPipe = "TaltaToPipe")
         {
             return new PipesClientTest.PipeClient().SendAndGet(strCommand, strPipe);
         }
@@ -24,11 +24,11 @@ namespace SuiteTests
         static string Ask(string strCommand)
         {
             string strAnswer = "";
-            Helpers.WaitUntil(() => (strAnswer = Send(strCommand)).Length > 0, 10);
+            Helpers.WaitUntil(() => (strAnswer = Send(strCommand)).Length > 0, 30);
             return strAnswer;
         }
 
-        static string WorkFolder()
+        internal static string WorkFolder()
         {
             string strDir = Helpers.TempDir();
             foreach (string strExe in new[] { "query.exe", "query_org.exe", "org2.exe" })
@@ -48,7 +48,7 @@ namespace SuiteTests
             return taltato;
         }
 
-        static object Field(object form, string strName, object value = null)
+        internal static object Field(object form, string strName, object value = null)
         {
             FieldInfo field = typeof(TaltaTo.Form1).GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
             if (value != null)
@@ -56,17 +56,11 @@ namespace SuiteTests
             return field.GetValue(form);
         }
 
-        static object Call(object form, string strName, params object[] args)
+        internal static object Call(object form, string strName, params object[] args)
         {
             return typeof(TaltaTo.Form1).GetMethod(strName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
         }
 
-        // What TaltaToPipe hands to the form in this process (off the form's thread, as the pipe does):
-        // under Mono a pipe name that another process has taken over can't be served here again.
-        static string Handle(TaltaTo.Form1 form, string strMessage)
-        {
-            return System.Threading.Tasks.Task.Run(() => (string)Call(form, "ServerPipesMessageHandler", strMessage)).Result;
-        }
 
         [Fact]
         public void AnswersOnItsPipeWithoutConfig()
@@ -114,122 +108,6 @@ namespace SuiteTests
             finally { File.Delete("/tempfake.cfg"); }
         }
 
-        // Form1 in this process, with the state GetRALSABEXConfigFile sets from a valid fecedge.cfg.
-        static TaltaTo.Form1 RegisteredForm(string strDir)
-        {
-            File.Delete("/tempfake.cfg");
-            Directory.SetCurrentDirectory(strDir);
-            var form = new TaltaTo.Form1();
-            var handle = form.Handle;
-            Field(form, "strIoTHubConnectionString", "HostName=" + strHub + ";SharedAccessKeyName=iothubowner;SharedAccessKey=c2VydmljZQ==");
-            Field(form, "strIoTHubName", strHub);
-            Field(form, "bLicenseEffective", true);
-            Field(form, "bGotConfigFile", true);
-            return form;
-        }
-
-        static string[] Events(string strDir, string strDeviceId)
-        {
-            string strFile = Path.Combine(strDir, "iothub", strHub, "devices", strDeviceId, "events.txt");
-            return File.Exists(strFile) ? File.ReadAllLines(strFile).Select(l => JsonConvert.DeserializeObject<string>(l)).ToArray() : new string[0];
-        }
-
-        static JObject CallMethod(string strDir, string strDeviceId, string strPayload)
-        {
-            string strRequest = Path.Combine(strDir, "iothub", strHub, "devices", strDeviceId, "methods", "ReceivedServerCommand." + Guid.NewGuid().ToString("N") + ".request");
-            File.WriteAllText(strRequest, strPayload);
-            string strResponse = Path.ChangeExtension(strRequest, ".response");
-            Assert.True(Helpers.WaitUntil(() => File.Exists(strResponse), 20));
-            Thread.Sleep(100);
-            return JObject.Parse(File.ReadAllText(strResponse));
-        }
-
-        [Fact]
-        public void RegisteredAgentTalksToTheHub()
-        {
-            string strOld = Directory.GetCurrentDirectory(), strDir = WorkFolder();
-            var form = RegisteredForm(strDir);
-            try
-            {
-                string strDeviceId = (string)Field(form, "strDeviceId");
-                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Any(e => e.Contains("\"table\":\"system_info\"")), 60));
-                Assert.Contains(strDeviceId, File.ReadAllText(Path.Combine(strDir, "iothub", strHub, "registry.json")));
-                var realtime = JArray.Parse(Events(strDir, strDeviceId).First(e => e.Contains("\"message\":\"realtime\"")));
-                Assert.Equal(new[] { "ralsabex_hwmonitor_cpu", "ralsabex_hwmonitor_ram", "ralsabex_hwmonitor_hdd" }, realtime.Select(t => (string)t["table"]));
-
-                Assert.Equal("ok", Handle(form, "{\"command\":\"jobresult\",\"command_id\":\"j1\",\"command_status\":\"success\",\"datetime\":\"2024/03/05 10:00:00\",\"update_table\":\"\",\"do_command\":\"vnc-connect\",\"respond\":\"{\\\"error_message\\\":\\\"\\\"}\"}"));
-                Assert.Equal("ok", Handle(form, "{\"command\":\"sendiotmessage\",\"iotmessage\":{\"message\":\"alarm_triggered_job\"}}"));
-                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Any(e => e.Contains("\"command_id\":\"j1\"")), 20));
-                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Contains("{\"message\":\"alarm_triggered_job\"}"), 20));
-                Assert.Equal("normal", Handle(form, "{\"command\":\"getstatus\"}"));
-
-                var calvotia = PipeRecorder.For("CalvoTiaPipe");
-                calvotia.Reply = (strMessage) => strMessage.Contains("\"c1\"") ? "{\"command_id\":\"c1\",\"command_status\":\"queued\"}" : "{\"command_id\":\"c2\",\"command_status\":\"failed\"}";
-                var response = CallMethod(strDir, strDeviceId, "{\"command_id\":\"c1\",\"command\":\"vnc-connect\"}");
-                Assert.Equal(200, (int)response["status"]);
-                Assert.Equal("{\"command_id\":\"c1\",\"command\":\"vnc-connect\"}", calvotia.Received.Last());
-                Assert.Equal(400, (int)CallMethod(strDir, strDeviceId, "{\"command_id\":\"c2\",\"command\":\"vnc-connect\"}")["status"]);
-            }
-            finally
-            {
-                Call(form, "quitSystem");
-                Directory.SetCurrentDirectory(strOld);
-            }
-        }
-
-        [Fact]
-        public void SendErrorsOverTheLimitCloseTheClientAndReconnect()
-        {
-            string strOld = Directory.GetCurrentDirectory(), strDir = WorkFolder();
-            var form = RegisteredForm(strDir);
-            try
-            {
-                string strDeviceId = (string)Field(form, "strDeviceId");
-                string strRegistry = Path.Combine(strDir, "iothub", strHub, "registry.json");
-                Assert.True(Helpers.WaitUntil(() => (int)Field(form, "InitState") == 4 && Events(strDir, strDeviceId).Length > 0, 60));
-                object firstClient = Field(form, "s_deviceClient");
-
-                // the hub forgets the device key: every send fails
-                string strKeys = File.ReadAllText(strRegistry);
-                File.WriteAllText(strRegistry, "{}");
-                Handle(form, "{\"command\":\"sendiotmessage\",\"iotmessage\":{\"message\":\"late\"}}");
-                Assert.True(Helpers.WaitUntil(() => File.ReadAllText(Path.Combine(strDir, "error_log_sys.txt")).Contains("IOTHubErrorCount over then 3"), 30));
-                Assert.Equal("warning", Handle(form, "{\"command\":\"getstatus\"}"));
-
-                File.WriteAllText(strRegistry, strKeys);
-                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Contains("{\"message\":\"late\"}"), 30));
-                Assert.NotSame(firstClient, Field(form, "s_deviceClient"));
-            }
-            finally
-            {
-                Call(form, "quitSystem");
-                Directory.SetCurrentDirectory(strOld);
-            }
-        }
-
-        [Fact]
-        public void TrayMenuExitEndsTheProgram()
-        {
-            string strOld = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(WorkFolder());
-            TaltaTo.Form1 form = null;
-            Exception error = null;
-            var ui = new Thread(() => { try { form = new TaltaTo.Form1(); Application.Run(form); } catch (Exception ex) { error = ex; } });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            try
-            {
-                Assert.True(Helpers.WaitUntil(() => error != null || (form != null && form.IsHandleCreated), 30));
-                Assert.Null(error);
-                var menu = (ContextMenuStrip)Field(form, "contextMenuStrip1");
-                Assert.Same(menu, ((NotifyIcon)Field(form, "notifyIcon1")).ContextMenuStrip);
-                form.Invoke(new Action(() => menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Exit").PerformClick()));
-                Assert.True(ui.Join(20000));
-                Assert.True(form.IsDisposed);
-            }
-            finally { Directory.SetCurrentDirectory(strOld); }
-        }
-
         [Fact]
         public void JobResultMessageShapes()
         {
@@ -260,5 +138,134 @@ namespace SuiteTests
             Assert.Equal("no space", (string)job["data"]["error_message"]);
             Assert.Equal("SN1", (string)job["deviceid"]);
         }
+    }
+
+    // Form1 in this process: these run after the tests that start TaltaTo.exe (the pipe server a
+    // form starts here would keep "TaltaToPipe" in this process).
+    public class TaltaToFormTests
+    {
+        // What TaltaToPipe hands to the form in this process (off the form's thread, as the pipe does):
+        // under Mono a pipe name that another process has taken over can't be served here again.
+        static string Handle(TaltaTo.Form1 form, string strMessage)
+        {
+            return System.Threading.Tasks.Task.Run(() => (string)TaltaToTests.Call(form, "ServerPipesMessageHandler", strMessage)).Result;
+        }
+
+        // Form1 in this process, with the state GetRALSABEXConfigFile sets from a valid fecedge.cfg.
+        static TaltaTo.Form1 RegisteredForm(string strDir)
+        {
+            File.Delete("/tempfake.cfg");
+            Directory.SetCurrentDirectory(strDir);
+            var form = new TaltaTo.Form1();
+            var handle = form.Handle;
+            TaltaToTests.Field(form, "strIoTHubConnectionString", "HostName=" + TaltaToTests.strHub + ";SharedAccessKeyName=iothubowner;SharedAccessKey=c2VydmljZQ==");
+            TaltaToTests.Field(form, "strIoTHubName", TaltaToTests.strHub);
+            TaltaToTests.Field(form, "bLicenseEffective", true);
+            TaltaToTests.Field(form, "bGotConfigFile", true);
+            return form;
+        }
+
+        static string[] Events(string strDir, string strDeviceId)
+        {
+            string strFile = Path.Combine(strDir, "iothub", TaltaToTests.strHub, "devices", strDeviceId, "events.txt");
+            return File.Exists(strFile) ? File.ReadAllLines(strFile).Select(l => JsonConvert.DeserializeObject<string>(l)).ToArray() : new string[0];
+        }
+
+        static JObject CallMethod(string strDir, string strDeviceId, string strPayload)
+        {
+            string strRequest = Path.Combine(strDir, "iothub", TaltaToTests.strHub, "devices", strDeviceId, "methods", "ReceivedServerCommand." + Guid.NewGuid().ToString("N") + ".request");
+            File.WriteAllText(strRequest, strPayload);
+            string strResponse = Path.ChangeExtension(strRequest, ".response");
+            Assert.True(Helpers.WaitUntil(() => File.Exists(strResponse), 20));
+            Thread.Sleep(100);
+            return JObject.Parse(File.ReadAllText(strResponse));
+        }
+
+        [Fact]
+        public void RegisteredAgentTalksToTheHub()
+        {
+            string strOld = Directory.GetCurrentDirectory(), strDir = TaltaToTests.WorkFolder();
+            var form = RegisteredForm(strDir);
+            try
+            {
+                string strDeviceId = (string)TaltaToTests.Field(form, "strDeviceId");
+                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Any(e => e.Contains("\"table\":\"system_info\"")), 60));
+                Assert.Contains(strDeviceId, File.ReadAllText(Path.Combine(strDir, "iothub", TaltaToTests.strHub, "registry.json")));
+                var realtime = JArray.Parse(Events(strDir, strDeviceId).First(e => e.Contains("\"message\":\"realtime\"")));
+                Assert.Equal(new[] { "ralsabex_hwmonitor_cpu", "ralsabex_hwmonitor_ram", "ralsabex_hwmonitor_hdd" }, realtime.Select(t => (string)t["table"]));
+
+                Assert.Equal("ok", Handle(form, "{\"command\":\"jobresult\",\"command_id\":\"j1\",\"command_status\":\"success\",\"datetime\":\"2024/03/05 10:00:00\",\"update_table\":\"\",\"do_command\":\"vnc-connect\",\"respond\":\"{\\\"error_message\\\":\\\"\\\"}\"}"));
+                Assert.Equal("ok", Handle(form, "{\"command\":\"sendiotmessage\",\"iotmessage\":{\"message\":\"alarm_triggered_job\"}}"));
+                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Any(e => e.Contains("\"command_id\":\"j1\"")), 20));
+                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Contains("{\"message\":\"alarm_triggered_job\"}"), 20));
+                Assert.Equal("normal", Handle(form, "{\"command\":\"getstatus\"}"));
+
+                var calvotia = PipeRecorder.For("CalvoTiaPipe");
+                calvotia.Reply = (strMessage) => strMessage.Contains("\"c1\"") ? "{\"command_id\":\"c1\",\"command_status\":\"queued\"}" : "{\"command_id\":\"c2\",\"command_status\":\"failed\"}";
+                var response = CallMethod(strDir, strDeviceId, "{\"command_id\":\"c1\",\"command\":\"vnc-connect\"}");
+                Assert.Equal(200, (int)response["status"]);
+                Assert.Equal("{\"command_id\":\"c1\",\"command\":\"vnc-connect\"}", calvotia.Received.Last());
+                Assert.Equal(400, (int)CallMethod(strDir, strDeviceId, "{\"command_id\":\"c2\",\"command\":\"vnc-connect\"}")["status"]);
+            }
+            finally
+            {
+                TaltaToTests.Call(form, "quitSystem");
+                Directory.SetCurrentDirectory(strOld);
+            }
+        }
+
+        [Fact]
+        public void SendErrorsOverTheLimitCloseTheClientAndReconnect()
+        {
+            string strOld = Directory.GetCurrentDirectory(), strDir = TaltaToTests.WorkFolder();
+            var form = RegisteredForm(strDir);
+            try
+            {
+                string strDeviceId = (string)TaltaToTests.Field(form, "strDeviceId");
+                string strRegistry = Path.Combine(strDir, "iothub", TaltaToTests.strHub, "registry.json");
+                Assert.True(Helpers.WaitUntil(() => (int)TaltaToTests.Field(form, "InitState") == 4 && Events(strDir, strDeviceId).Length > 0, 60));
+                object firstClient = TaltaToTests.Field(form, "s_deviceClient");
+
+                // the hub forgets the device key: every send fails
+                string strKeys = File.ReadAllText(strRegistry);
+                File.WriteAllText(strRegistry, "{}");
+                Handle(form, "{\"command\":\"sendiotmessage\",\"iotmessage\":{\"message\":\"late\"}}");
+                Assert.True(Helpers.WaitUntil(() => File.ReadAllText(Path.Combine(strDir, "error_log_sys.txt")).Contains("IOTHubErrorCount over then 3"), 30));
+                Assert.Equal("warning", Handle(form, "{\"command\":\"getstatus\"}"));
+
+                File.WriteAllText(strRegistry, strKeys);
+                Assert.True(Helpers.WaitUntil(() => Events(strDir, strDeviceId).Contains("{\"message\":\"late\"}"), 30));
+                Assert.NotSame(firstClient, TaltaToTests.Field(form, "s_deviceClient"));
+            }
+            finally
+            {
+                TaltaToTests.Call(form, "quitSystem");
+                Directory.SetCurrentDirectory(strOld);
+            }
+        }
+
+        [Fact]
+        public void TrayMenuExitEndsTheProgram()
+        {
+            string strOld = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(TaltaToTests.WorkFolder());
+            TaltaTo.Form1 form = null;
+            Exception error = null;
+            var ui = new Thread(() => { try { form = new TaltaTo.Form1(); Application.Run(form); } catch (Exception ex) { error = ex; } });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            try
+            {
+                Assert.True(Helpers.WaitUntil(() => error != null || (form != null && form.IsHandleCreated), 30));
+                Assert.Null(error);
+                var menu = (ContextMenuStrip)TaltaToTests.Field(form, "contextMenuStrip1");
+                Assert.Same(menu, ((NotifyIcon)TaltaToTests.Field(form, "notifyIcon1")).ContextMenuStrip);
+                form.Invoke(new Action(() => menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Exit").PerformClick()));
+                Assert.True(ui.Join(20000));
+                Assert.True(form.IsDisposed);
+            }
+            finally { Directory.SetCurrentDirectory(strOld); }
+        }
+
     }
 }

@@ -10,7 +10,8 @@ namespace PipesServerTest
         //管道名稱
         private string _pipeName;
 
-        //The pipe ACL and WaitForPipeDrain work only on Windows (Mono throws on both)
+        //The pipe ACL and WaitForPipeDrain work only on Windows (Mono throws on both); under Mono the next
+        //instance is made before the last one closes, so the instance count is not limited there
         private static readonly bool bWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
 
         public event DelegateMessageServer PipeMessage;
@@ -33,7 +34,7 @@ namespace PipesServerTest
                
                 //建構通道
                 NamedPipeServerStream pipeServer = bWindows ? new NamedPipeServerStream(PipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps)
-                    : new NamedPipeServerStream(PipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
+                    : new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
             
 
                 //開始監聽
@@ -87,7 +88,7 @@ namespace PipesServerTest
                     ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
                 }
                 NamedPipeServerStream pipeServer2 = bWindows ? new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps)
-                    : new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
+                    : new NamedPipeServerStream(_pipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
                 pipeServer2.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer2);
             }
             catch (Exception er)
