@@ -35,10 +35,11 @@ namespace SuiteTests
             return String.Format("{{\"command_id\":\"x\",\"command\":\"connect-ap\",\"parameters\":{{\"paringConfig\":{{\"autoParing\":\"{0}\",\"pared\":\"no\",\"ssid\":\"{1}\",\"key\":\"{2}\"}}}}}}", strAuto, strSSID, strKey);
         }
 
-        static JObject WaitForSmartParing(PipeRecorder calvotia)
+        static JObject WaitForSmartParing(PipeRecorder calvotia, string strStatus = "connected")
         {
-            Assert.True(Helpers.WaitUntil(() => calvotia.Received.Any(m => m.Contains("update-smartparing")), 20));
-            return JObject.Parse(calvotia.Received.First(m => m.Contains("update-smartparing")));
+            string strWanted = "'paringStatus':'" + strStatus + "'";
+            Assert.True(Helpers.WaitUntil(() => calvotia.Received.Any(m => m.Contains("update-smartparing") && m.Contains(strWanted)), 20));
+            return JObject.Parse(calvotia.Received.First(m => m.Contains("update-smartparing") && m.Contains(strWanted)));
         }
 
         const string strGetApInfo = "{\"command_id\":\"x\",\"command\":\"get-apinfo\"}";
@@ -118,7 +119,7 @@ namespace SuiteTests
                 calvotia = PipeRecorder.For("CalvoTiaPipe");
                 // a WPA2 pass phrase under 8 characters: the profile is refused
                 Send(ConnectAp("OtherNet", "short"));
-                var evt = WaitForSmartParing(calvotia);
+                var evt = WaitForSmartParing(calvotia, "disconnect");
                 Assert.Equal("disconnect", (string)evt["parameters"]["paringStatus"]);
                 Assert.Equal("Can not connected!!!", (string)evt["parameters"]["message"]);
                 Assert.Equal(strSaved, File.ReadAllText(strConfig));
