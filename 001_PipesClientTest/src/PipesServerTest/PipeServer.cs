@@ -16,6 +16,21 @@ namespace PipesServerTest
 
         public event DelegateMessageServer PipeMessage;
 
+        //建構一個管道實例 (with its ACL on Windows)
+        private NamedPipeServerStream NewPipeServer()
+        {
+            System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
+            PipeSecurity ps = new PipeSecurity();
+            if (bWindows)
+            {
+                PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                ps.AddAccessRule(par);
+                ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
+                return new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps);
+            }
+            return new NamedPipeServerStream(_pipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
+        }
+
         //等待連線(管道名稱)
         public void Listen(string PipeName)
         {
@@ -23,18 +38,8 @@ namespace PipesServerTest
             {
                 this._pipeName = PipeName;
 
-                System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
-                PipeSecurity ps = new PipeSecurity();
-                if (bWindows)
-                {
-                    PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
-                    ps.AddAccessRule(par);
-                    ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
-                }
-               
                 //建構通道
-                NamedPipeServerStream pipeServer = bWindows ? new NamedPipeServerStream(PipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps)
-                    : new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
+                NamedPipeServerStream pipeServer = NewPipeServer();
             
 
                 //開始監聽
@@ -79,16 +84,7 @@ namespace PipesServerTest
             try
             {
                 //--------------------------開始等待下一次連線 (before this one closes: under Mono the pipe's socket goes with its last instance)
-                System.Security.Principal.NTAccount sidEveryone = (System.Security.Principal.NTAccount)(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(System.Security.Principal.NTAccount)));
-                PipeSecurity ps = new PipeSecurity();
-                if (bWindows)
-                {
-                    PipeAccessRule par = new PipeAccessRule(sidEveryone.ToString(), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
-                    ps.AddAccessRule(par);
-                    ps.AddAccessRule(new PipeAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
-                }
-                NamedPipeServerStream pipeServer2 = bWindows ? new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 2, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, ps)
-                    : new NamedPipeServerStream(_pipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096);
+                NamedPipeServerStream pipeServer2 = NewPipeServer();
                 pipeServer2.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer2);
             }
             catch (Exception er)
