@@ -139,7 +139,7 @@ namespace SuiteTests
     {
         public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> testCollections)
         {
-            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTia") ? 2 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
+            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTiaFormTests") ? 2 : c.DisplayName.Contains("CalvoTiaFormExitTests") ? 3 : c.DisplayName.Contains("CalvoTia") ? 4 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
         }
     }
 }

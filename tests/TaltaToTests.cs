@@ -36,7 +36,7 @@ namespace SuiteTests
             return strDir;
         }
 
-        static MonoProcess StartTaltaTo()
+        internal static MonoProcess StartTaltaTo()
         {
             string strDir = WorkFolder();
             var taltato = new MonoProcess("TaltaTo/TaltaTo.exe", "", strDir);

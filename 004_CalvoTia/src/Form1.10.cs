@@ -34,7 +34,9 @@ namespace CalvoTia
         /// </summary>
         private void ShowForm()
         {
-            if (base.WindowState == FormWindowState.Minimized)
+            // Every path to the tray minimizes and hides the form. Under Mono X reports a hidden
+            // form's state late (and never Minimized without a window manager), so hidden counts.
+            if (base.WindowState == FormWindowState.Minimized || !this.Visible)
             {
                 // A call that arrives during a refresh returns at once. It does not activate the
                 // window.

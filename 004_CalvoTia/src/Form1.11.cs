@@ -368,6 +368,11 @@ namespace CalvoTia
             treeView_VH_Client.DrawMode = TreeViewDrawMode.OwnerDrawAll;
             treeView_VH_Client.DrawNode += treeView_DrawNode;
             treeView_VH_Client.AfterCheck += new TreeViewEventHandler(treeView_AfterCheck);
+            // Under Mono a form started minimized comes up shown: it is hidden to the tray.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                BeginInvoke(new Action(() => { Visible = false; }));
+            }
         }
 
         private void pictureBox_VH_Off_Click(object sender, EventArgs e)

@@ -34,11 +34,20 @@ namespace CalvoTia
         }
 
         /// <summary>
+        /// Mono splits a command line as a shell does, where a backslash escapes the next
+        /// character: doubled, the backslashes reach the program as Windows splits them.
+        /// </summary>
+        static string WindowsArguments(string arguments)
+        {
+            return Environment.OSVersion.Platform == PlatformID.Unix ? arguments.Replace("\\", "\\\\") : arguments;
+        }
+
+        /// <summary>
         /// Starts the program and goes on without waiting for it.
         /// </summary>
         static void RunProcess(string fileName, string arguments)
         {
-            Process.Start(new ProcessStartInfo(fileName, arguments) { UseShellExecute = false, CreateNoWindow = true });
+            Process.Start(new ProcessStartInfo(fileName, WindowsArguments(arguments)) { UseShellExecute = false, CreateNoWindow = true });
         }
 
         /// <summary>
@@ -46,7 +55,7 @@ namespace CalvoTia
         /// </summary>
         static int RunProcess2(string fileName, string arguments)
         {
-            using (Process p = Process.Start(new ProcessStartInfo(fileName, arguments) { UseShellExecute = false, CreateNoWindow = true }))
+            using (Process p = Process.Start(new ProcessStartInfo(fileName, WindowsArguments(arguments)) { UseShellExecute = false, CreateNoWindow = true }))
             {
                 p.WaitForExit();
                 return p.ExitCode;
@@ -67,7 +76,7 @@ namespace CalvoTia
                 StartInfo =
                 {
                     FileName = fileName,
-                    Arguments = arguments,
+                    Arguments = WindowsArguments(arguments),
                     UseShellExecute = false,
                     RedirectStandardOutput = true,
                     CreateNoWindow = true

@@ -216,7 +216,7 @@ namespace CalvoTia
                 else if (string.Compare(strIOBoard, "4th") == 0)
                 {
                     strIOBoardName = strIOP4PathName;
-                    strUpdateTable = "ralsabex_xpos_3rdboard";
+                    strUpdateTable = "ralsabex_xpos_4thboard";
                 }
                 if (string.Compare(strIO, "coma") == 0)
                 {

@@ -282,8 +282,8 @@ namespace CalvoTia
             }
             //创建服务加密对象
             DESCryptoServiceProvider descsp = new DESCryptoServiceProvider();
-            byte[] rgbKey = Encoding.ASCII.GetBytes("DES_KEY_");
-            byte[] rgbIV = Encoding.ASCII.GetBytes("DES_IV__");
+            byte[] rgbKey = Encoding.ASCII.GetBytes("YOUR_KEY");
+            byte[] rgbIV = Encoding.ASCII.GetBytes("YOUR_IV_");
             descsp.Key = rgbKey;
             descsp.IV = rgbIV;
             using (FileStream fsIn = new FileStream(sourceFile, FileMode.Open, FileAccess.Read))
@@ -320,8 +320,8 @@ namespace CalvoTia
             }
             //创建服务加密对象
             DESCryptoServiceProvider descsp = new DESCryptoServiceProvider();
-            byte[] rgbKey = Encoding.ASCII.GetBytes("DES_KEY_");
-            byte[] rgbIV = Encoding.ASCII.GetBytes("DES_IV__");
+            byte[] rgbKey = Encoding.ASCII.GetBytes("YOUR_KEY");
+            byte[] rgbIV = Encoding.ASCII.GetBytes("YOUR_IV_");
             descsp.Key = rgbKey;
             descsp.IV = rgbIV;
 

@@ -406,7 +406,7 @@ namespace CalvoTia
                 }
                 Process proc = new Process();
                 proc.StartInfo.FileName = strFilePath;
-                proc.StartInfo.Arguments = strArgument;
+                proc.StartInfo.Arguments = WindowsArguments(strArgument);
                 proc.StartInfo.UseShellExecute = false;
                 proc.StartInfo.RedirectStandardOutput = true;
                 proc.StartInfo.CreateNoWindow = true;
@@ -447,7 +447,7 @@ namespace CalvoTia
 
                 Process proc = new Process();
                 proc.StartInfo.FileName = strFilePath;
-                proc.StartInfo.Arguments = strArgument;
+                proc.StartInfo.Arguments = WindowsArguments(strArgument);
                 proc.StartInfo.UseShellExecute = false;
                 proc.StartInfo.RedirectStandardOutput = true;
                 proc.StartInfo.CreateNoWindow = true;
