@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace SuiteTests
@@ -166,6 +167,118 @@ namespace SuiteTests
                 Assert.Equal(channel.Item1, calvotia.Call("GetVersionFromFECAPP", "RALSABEXUpdater"));
                 Assert.Equal(channel.Item2, calvotia.Field("nVersionState"));
             }
+        }
+    }
+
+    // The jobs CalvoTia does with the other programs, with its form in this process: what it sends
+    // TaltaTo goes to a listener on "TaltaToPipe".
+    public class CalvoTiaFormJobTests
+    {
+        readonly CalvoTiaForm calvotia = CalvoTiaForm.Get();
+
+        static JObject Edge(string strFunction, string strPlugin, string strParameters = "")
+        {
+            var channel = new Grpc.Core.Channel("localhost:9007", Grpc.Core.ChannelCredentials.Insecure);
+            try
+            {
+                string strMessage = String.Format("{{\"function\":\"{0}\",\"parameters\":{{\"plugin_name\":\"{1}\"{2}}}}}", strFunction, strPlugin, strParameters);
+                return JObject.Parse(new GRPCEdgeServer.gRPC.gRPCClient(channel).message2edge(new GRPCEdgeServer.messageRequest { Message = strMessage }).Message);
+            }
+            finally
+            {
+                channel.ShutdownAsync().Wait();
+            }
+        }
+
+        [Fact]
+        public void TheEdgeServerRegistersPluginsAndPassesTheirMessagesToTaltaTo()
+        {
+            using (var taltato = new PipeListener("TaltaToPipe"))
+            {
+                JObject reply = Edge("plugin_register", "edge_test");
+                Assert.InRange((int)reply["returns"]["listen_port"], 49152, 65535);
+                Assert.Equal(5000, (int)reply["returns"]["heartbeat_interval"]);
+                Assert.Contains("\"edge_test\"", File.ReadAllText("/fecplugin.cfg"));
+                Assert.Equal(reply["returns"]["listen_port"], Edge("plugin_register", "edge_test")["returns"]["listen_port"]);
+                Assert.Equal("ok", (string)Edge("plugin_heartbeat", "edge_test")["returns"]["return_status"]);
+                Assert.Equal("failure", (string)Edge("plugin_heartbeat", "nobody")["returns"]["return_status"]);
+                Assert.Equal("unknow", (string)Edge("plugin_other", "edge_test")["returns"]["return_status"]);
+
+                Edge("status_report", "edge_test", ",\"status_message\":{\"code\":7}");
+                Assert.Equal(7, (int)taltato.WaitFor("plugin_status_report_job")["iotmessage"]["data"]["status_code"]["code"]);
+                Edge("plugin_message", "edge_test", ",\"plugin_message\":[\"m1\"]");
+                Assert.Equal("m1", (string)taltato.WaitFor("plugin_message_job")["iotmessage"]["data"]["plugin_messages"][0]);
+                Edge("sendiotmessage", "edge_test", ",\"iotmessage\":{\"message\":\"alarm\",\"device_id\":\"#SERIALNUMBER\",\"datetime\":\"#DATETIME\",\"timestamp\":\"#TIMESTAMP\"}");
+                JToken message = taltato.WaitFor("\"alarm\"")["iotmessage"];
+                Assert.Equal(CalvoTia.Form1.strSerialNumber, (string)message["device_id"]);
+                Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d$", (string)message["datetime"]);
+                Assert.Matches(@"^\d{13}$", (string)message["timestamp"]);
+                CalvoTia.Form1.DeletePluginData("edge_test");
+                File.Delete("/fecplugin.cfg");
+            }
+        }
+
+        [Fact]
+        public void APluginThatStopsItsHeartbeatIsReportedAndAgainWhenItComesBack()
+        {
+            using (var taltato = new PipeListener("TaltaToPipe"))
+            {
+                Edge("plugin_register", "beat_test");
+                Assert.False((bool)taltato.WaitFor("\"heartbeat\":false", 40)["iotmessage"]["data"]["heartbeat"]);
+                Edge("plugin_heartbeat", "beat_test");
+                Assert.True((bool)taltato.WaitFor("\"heartbeat\":true", 30)["iotmessage"]["data"]["heartbeat"]);
+                CalvoTia.Form1.DeletePluginData("beat_test");
+                File.Delete("/fecplugin.cfg");
+            }
+        }
+
+        [Fact]
+        public void PortsAlreadyGivenAreSkippedAndUnknownPluginsAreRefused()
+        {
+            int nPort = CalvoTia.Form1.FindAvailablePort(50000, 50100);
+            CalvoTia.Form1.listAllocatePorts.Add(nPort);
+            Assert.True(CalvoTia.Form1.FindAvailablePort(50000, 50100) > nPort);
+            CalvoTia.Form1.listAllocatePorts.Remove(nPort);
+            Assert.False(CalvoTia.Form1.UpdateHeartbeat("nobody", 1));
+            Assert.False(CalvoTia.Form1.DeletePluginData("nobody"));
+        }
+
+        // a plugin's gRPC server: plugin_command answers the command it got
+        class Plugin : GRPCPluginServer.gRPC.gRPCBase
+        {
+            public override System.Threading.Tasks.Task<GRPCPluginServer.messageReply> message2plugin(GRPCPluginServer.messageRequest request, Grpc.Core.ServerCallContext context)
+            {
+                string strReply = String.Format("{{\"returns\":{{\"return_status\":\"ok\",\"responed\":{0}}}}}", JObject.Parse(request.Message)["parameters"]["command"]);
+                return System.Threading.Tasks.Task.FromResult(new GRPCPluginServer.messageReply { Message = strReply });
+            }
+        }
+
+        [Fact]
+        public void JobsAreQueuedRunAtTheirScheduleTimeAndReportedToTaltaTo()
+        {
+            int nPort = (int)Edge("plugin_register", "cmd_test")["returns"]["listen_port"];
+            var plugin = new Grpc.Core.Server { Services = { GRPCPluginServer.gRPC.BindService(new Plugin()) }, Ports = { new Grpc.Core.ServerPort("127.0.0.1", nPort, Grpc.Core.ServerCredentials.Insecure) } };
+            plugin.Start();
+            using (var taltato = new PipeListener("TaltaToPipe"))
+            {
+                string strLater = String.Format("{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.AddSeconds(5));
+                Func<string, string, string, string, string> Send = (strId, strCommand, strPlugin, strTime) => (string)calvotia.Call("ServerPipesMessageHandler", String.Format("{{\"command_id\":\"{0}\",\"command\":\"{1}\",\"parameters\":{{\"plugin_package_windows_name\":\"{2}\",\"plugin_cmd\":{{\"say\":\"{0}\"}},\"schedule_time\":\"{3}\"}}}}", strId, strCommand, strPlugin, strTime));
+                Assert.Equal("{\"command_id\":\"job_later\",\"command_status\":\"queued\",\"command_type\":\"plugin_cmd\"}", Send("job_later", "plugin_cmd", "nobody", strLater));
+                Assert.Equal("{\"command_id\":\"job_now\",\"command_status\":\"queued\",\"command_type\":\"plugin_cmd\"}", Send("job_now", "plugin_cmd", "cmd_test", ""));
+                Assert.Equal("{\"command_id\":\"job_other\",\"command_status\":\"failed\"}", Send("job_other", "no-such-command", "", ""));
+
+                JObject result = taltato.WaitFor("job_now", 10);
+                Assert.Equal("jobresult", (string)result["command"]);
+                Assert.Equal("plugin_cmd", (string)result["do_command"]);
+                Assert.Equal("completed", (string)result["command_status"]);
+                Assert.Equal("job_now", (string)result["respond"]["say"]);
+                Assert.DoesNotContain(taltato.Messages, m => m.Contains("job_later"));
+                Assert.Equal("failed", (string)taltato.WaitFor("job_later", 15)["command_status"]);
+                Assert.True(DateTime.Now >= DateTime.Parse(strLater));
+            }
+            plugin.ShutdownAsync().Wait();
+            CalvoTia.Form1.DeletePluginData("cmd_test");
+            File.Delete("/fecplugin.cfg");
         }
     }
 

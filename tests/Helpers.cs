@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 [assembly: Xunit.TestCollectionOrderer("SuiteTests.CalvoTiaLastOrderer", "SuiteTests")]
 
@@ -139,7 +140,48 @@ namespace SuiteTests
     {
         public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> testCollections)
         {
-            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTiaFormTests") ? 2 : c.DisplayName.Contains("CalvoTiaFormExitTests") ? 3 : c.DisplayName.Contains("CalvoTia") ? 4 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
+            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTiaFormTests") || c.DisplayName.Contains("CalvoTiaFormJobTests") ? 2 : c.DisplayName.Contains("CalvoTiaFormExitTests") ? 3 : c.DisplayName.Contains("CalvoTia") ? 4 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
         }
+    }
+}
+
+namespace SuiteTests
+{
+    // A pipe server in a process of its own that prints each message it gets and answers "ok". It
+    // takes a pipe name over from the servers of this process, which share one socket per name.
+    class PipeListener : IDisposable
+    {
+        static string strExe;
+        readonly MonoProcess process;
+
+        public PipeListener(string strPipeName)
+        {
+            lock (typeof(PipeListener))
+            {
+                if (strExe == null)
+                {
+                    string strRoot = Path.Combine(Helpers.OutDir, "..");
+                    string strMain = Path.Combine(Helpers.TempDir(), "listener.cs");
+                    File.WriteAllText(strMain, "class Listener { static void Main(string[] args) { var server = new PipesServerTest.PipeServer(); server.PipeMessage += (m) => { System.Console.WriteLine(m.Replace(\"\\n\", \" \")); return \"ok\"; }; server.Listen(args[0]); System.Console.WriteLine(\"listening\"); System.Threading.Thread.Sleep(-1); } }");
+                    var options = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Windows.Forms.dll" }, Path.Combine(Path.GetDirectoryName(strMain), "listener.exe")) { GenerateExecutable = true };
+                    var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromFile(options, strMain, Path.Combine(strRoot, "001_PipesClientTest/src/PipesServerTest/PipeServer.cs"), Path.Combine(strRoot, "004_CalvoTia/src/PipesServerTest/Form1.cs"));
+                    Xunit.Assert.False(results.Errors.HasErrors);
+                    strExe = options.OutputAssembly;
+                }
+            }
+            process = new MonoProcess(strExe, strPipeName, Helpers.TempDir());
+            Xunit.Assert.True(process.WaitFor("listening"), process.Output);
+        }
+
+        public string[] Messages { get { return process.Output.Split('\n').Where(l => l.StartsWith("{")).ToArray(); } }
+
+        // the first message that holds strText, parsed
+        public Newtonsoft.Json.Linq.JObject WaitFor(string strText, int nSeconds = 30)
+        {
+            Xunit.Assert.True(Helpers.WaitUntil(() => Messages.Any(m => m.Contains(strText)), nSeconds), process.Output);
+            return Newtonsoft.Json.Linq.JObject.Parse(Messages.First(m => m.Contains(strText)));
+        }
+
+        public void Dispose() { process.Dispose(); }
     }
 }
