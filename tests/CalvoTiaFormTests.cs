@@ -205,11 +205,11 @@ namespace SuiteTests
                 Assert.Equal("unknow", (string)Edge("plugin_other", "edge_test")["returns"]["return_status"]);
 
                 Edge("status_report", "edge_test", ",\"status_message\":{\"code\":7}");
-                Assert.Equal(7, (int)taltato.WaitFor("plugin_status_report_job")["iotmessage"]["data"]["status_code"]["code"]);
+                Assert.Equal(7, (int)JObject.Parse(taltato.WaitFor("plugin_status_report_job"))["iotmessage"]["data"]["status_code"]["code"]);
                 Edge("plugin_message", "edge_test", ",\"plugin_message\":[\"m1\"]");
-                Assert.Equal("m1", (string)taltato.WaitFor("plugin_message_job")["iotmessage"]["data"]["plugin_messages"][0]);
+                Assert.Equal("m1", (string)JObject.Parse(taltato.WaitFor("plugin_message_job"))["iotmessage"]["data"]["plugin_messages"][0]);
                 Edge("sendiotmessage", "edge_test", ",\"iotmessage\":{\"message\":\"alarm\",\"device_id\":\"#SERIALNUMBER\",\"datetime\":\"#DATETIME\",\"timestamp\":\"#TIMESTAMP\"}");
-                JToken message = taltato.WaitFor("\"alarm\"")["iotmessage"];
+                JToken message = JObject.Parse(taltato.WaitFor("\"alarm\""))["iotmessage"];
                 Assert.Equal(CalvoTia.Form1.strSerialNumber, (string)message["device_id"]);
                 Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d$", (string)message["datetime"]);
                 Assert.Matches(@"^\d{13}$", (string)message["timestamp"]);
@@ -224,9 +224,9 @@ namespace SuiteTests
             using (var taltato = new PipeListener("TaltaToPipe"))
             {
                 Edge("plugin_register", "beat_test");
-                Assert.False((bool)taltato.WaitFor("\"heartbeat\":false", 40)["iotmessage"]["data"]["heartbeat"]);
+                Assert.False((bool)JObject.Parse(taltato.WaitFor("\"heartbeat\":false", 40))["iotmessage"]["data"]["heartbeat"]);
                 Edge("plugin_heartbeat", "beat_test");
-                Assert.True((bool)taltato.WaitFor("\"heartbeat\":true", 30)["iotmessage"]["data"]["heartbeat"]);
+                Assert.True((bool)JObject.Parse(taltato.WaitFor("\"heartbeat\":true", 30))["iotmessage"]["data"]["heartbeat"]);
                 CalvoTia.Form1.DeletePluginData("beat_test");
                 File.Delete("/fecplugin.cfg");
             }
@@ -267,18 +267,59 @@ namespace SuiteTests
                 Assert.Equal("{\"command_id\":\"job_now\",\"command_status\":\"queued\",\"command_type\":\"plugin_cmd\"}", Send("job_now", "plugin_cmd", "cmd_test", ""));
                 Assert.Equal("{\"command_id\":\"job_other\",\"command_status\":\"failed\"}", Send("job_other", "no-such-command", "", ""));
 
-                JObject result = taltato.WaitFor("job_now", 10);
+                JObject result = JObject.Parse(taltato.WaitFor("job_now", 10));
                 Assert.Equal("jobresult", (string)result["command"]);
                 Assert.Equal("plugin_cmd", (string)result["do_command"]);
                 Assert.Equal("completed", (string)result["command_status"]);
                 Assert.Equal("job_now", (string)result["respond"]["say"]);
                 Assert.DoesNotContain(taltato.Messages, m => m.Contains("job_later"));
-                Assert.Equal("failed", (string)taltato.WaitFor("job_later", 15)["command_status"]);
+                Assert.Equal("failed", (string)JObject.Parse(taltato.WaitFor("job_later", 15))["command_status"]);
                 Assert.True(DateTime.Now >= DateTime.Parse(strLater));
             }
             plugin.ShutdownAsync().Wait();
             CalvoTia.Form1.DeletePluginData("cmd_test");
             File.Delete("/fecplugin.cfg");
+        }
+    }
+
+    // Smart Pairing with CaldeLin; its VirtualHere hub goes to a listener on "vhclient".
+    public class CalvoTiaFormPairingTests : IDisposable
+    {
+        readonly CalvoTiaForm calvotia = CalvoTiaForm.Get();
+
+        public CalvoTiaFormPairingTests() { File.Delete("/fecpar.cfg"); }
+
+        public void Dispose() { File.Delete("/fecpar.cfg"); }
+
+        void Confirm(string strSSID, string strKey)
+        {
+            calvotia.form.Invoke(new Action(() =>
+            {
+                calvotia.Control<TextBox>("textBox_SP_ON_SSID").Text = strSSID;
+                calvotia.Control<TextBox>("textBox_SP_ON_PW").Text = strKey;
+            }));
+            calvotia.Click("pictureBox_SP_ON_Confirm_Click");
+        }
+
+        [Fact]
+        public void ConfirmConnectsThroughCaldeLinAndTheHubFollowsThePairing()
+        {
+            using (var vhclient = new PipeListener("vhclient"))
+            using (var caldelin = new MonoProcess("CaldeLin/CaldeLin.exe", "", Helpers.TempDir()))
+            {
+                Assert.True(caldelin.WaitFor("Current connected ssid:"), caldelin.Output);
+                // CalvoTia waits 100 ms for the answer: CaldeLin answers at once once it has answered
+                Assert.True(Helpers.WaitUntil(() => new PipesClientTest.PipeClient().SendAndGet("{\"command_id\":\"x\",\"command\":\"get-apinfo\"}", "CaldeLinPipe").Length > 0, 10));
+                Confirm("HomeNet", "secret-pass");
+                Assert.Equal("Connecting...", calvotia.Text("textBox_SmartParing"));
+                Assert.True(Helpers.WaitUntil(() => calvotia.Text("textBox_SmartParing") == "Connected", 30), caldelin.Output);
+                vhclient.WaitFor("MANUAL HUB ADD");
+
+                // a WPA2 pass phrase under 8 characters: CaldeLin cannot connect
+                Confirm("OtherNet", "short");
+                Assert.True(Helpers.WaitUntil(() => calvotia.Text("textBox_SmartParing") == "Discnnected", 30), caldelin.Output);
+                vhclient.WaitFor("MANUAL HUB REMOVE ALL");
+            }
         }
     }
 

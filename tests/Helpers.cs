@@ -140,7 +140,7 @@ namespace SuiteTests
     {
         public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> testCollections)
         {
-            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTiaFormTests") || c.DisplayName.Contains("CalvoTiaFormJobTests") ? 2 : c.DisplayName.Contains("CalvoTiaFormExitTests") ? 3 : c.DisplayName.Contains("CalvoTia") ? 4 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
+            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTiaFormTests") || c.DisplayName.Contains("CalvoTiaFormJobTests") || c.DisplayName.Contains("CalvoTiaFormPairingTests") ? 2 : c.DisplayName.Contains("CalvoTiaFormExitTests") ? 3 : c.DisplayName.Contains("CalvoTia") ? 4 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
         }
     }
 }
@@ -173,13 +173,13 @@ namespace SuiteTests
             Xunit.Assert.True(process.WaitFor("listening"), process.Output);
         }
 
-        public string[] Messages { get { return process.Output.Split('\n').Where(l => l.StartsWith("{")).ToArray(); } }
+        public string[] Messages { get { return process.Output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0 && l != "listening").ToArray(); } }
 
-        // the first message that holds strText, parsed
-        public Newtonsoft.Json.Linq.JObject WaitFor(string strText, int nSeconds = 30)
+        // the first message that holds strText
+        public string WaitFor(string strText, int nSeconds = 30)
         {
             Xunit.Assert.True(Helpers.WaitUntil(() => Messages.Any(m => m.Contains(strText)), nSeconds), process.Output);
-            return Newtonsoft.Json.Linq.JObject.Parse(Messages.First(m => m.Contains(strText)));
+            return Messages.First(m => m.Contains(strText));
         }
 
         public void Dispose() { process.Dispose(); }
