@@ -323,6 +323,47 @@ namespace SuiteTests
         }
     }
 
+    // The VirtualHere dialog, with the vhclient stand-in: hub Hub1, serial SN-HUB-1, two devices.
+    public class CalvoTiaFormHubTests
+    {
+        readonly CalvoTiaForm calvotia = CalvoTiaForm.Get();
+
+        string[] Tree()
+        {
+            var tree = calvotia.Control<TreeView>("treeView_VH_Client");
+            return (string[])calvotia.form.Invoke(new Func<string[]>(() => tree.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n.Text }.Concat(n.Nodes.Cast<TreeNode>().Select(d => d.Text))).ToArray()));
+        }
+
+        [Fact]
+        public void TheDialogShowsTheHubAndItsDevicesAndUseAndUnUseChangeThem()
+        {
+            using (var vhclient = new MonoProcess("VhClient/vhclient.exe", "Hub1 SN-HUB-1 Camera Printer", Helpers.TempDir()))
+            {
+                Assert.True(vhclient.WaitFor("listening"), vhclient.Output);
+                // the hub as Smart Pairing adds it
+                Assert.Equal("OK", new PipesClientTest.PipeClient().SendAndGet("MANUAL HUB ADD,hub", "vhclient"));
+                calvotia.form.Invoke(new Action(() => calvotia.Call("SetButton_VH", true, "Connected")));
+                calvotia.Click("pictureBox_VH_On_Click");
+                Assert.True((bool)calvotia.Field("bShowDialogScreen"));
+                Assert.Equal(new[] { "SN-HUB-1", "Camera", "Printer" }, Tree());
+
+                calvotia.Click("pictureBox_VH_On_Use_Click");
+                Assert.Equal("Used", calvotia.Text("textBox_VH"));
+                Assert.Equal("AutoUseAll", calvotia.Field("strVHAutoUseState"));
+                calvotia.Click("pictureBox_VH_On_Click");
+                Assert.Equal(new[] { "SN-HUB-1", "Camera (used)", "Printer (used)" }, Tree());
+
+                calvotia.Click("pictureBox_VH_On_UnUse_Click");
+                Assert.Equal("Connected", calvotia.Text("textBox_VH"));
+                Assert.Equal("AutoUseNotSet", calvotia.Field("strVHAutoUseState"));
+                calvotia.Click("pictureBox_VH_On_Click");
+                Assert.Equal(new[] { "SN-HUB-1", "Camera", "Printer" }, Tree());
+                calvotia.Click("pictureBox_VH_On_Cancel_Click");
+                Assert.False((bool)calvotia.Field("bShowDialogScreen"));
+            }
+        }
+    }
+
     // Exit ends the form, so these run after CalvoTiaFormTests.
     public class CalvoTiaFormExitTests
     {
