@@ -397,6 +397,8 @@ namespace SuiteTests
             Thread.Sleep(2000);
             calvotia.Click("exitToolStripMenuItem_Click");
             Assert.True(Helpers.WaitUntil(() => calvotia.form.IsDisposed, 10));
+            // the icon's finalizer would close its balloon on the X connection after it is closed
+            GC.SuppressFinalize(calvotia.Control<NotifyIcon>("notifyIcon1"));
         }
     }
 
