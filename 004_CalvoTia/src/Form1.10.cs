@@ -29,7 +29,7 @@ namespace CalvoTia
         /// <summary>
         /// Restores the minimized tray window and refreshes every panel from the local services
         /// before showing it. bShowStart stops a second call from re-entering while a refresh is
-        /// running, and it is cleared only after the form is shown. If the window is not minimized,
+        /// running, and it is cleared only after the form is shown. If the window is shown and not minimized,
         /// the only effect is to activate and focus it.
         /// </summary>
         private void ShowForm()
