@@ -61,6 +61,28 @@ namespace SuiteTests
 
         public T Control<T>(string strName) { return (T)Field(strName); }
 
+        // a click whose message boxes are answered OK as they come up: their texts
+        public string[] ClickAnswering(string strHandler)
+        {
+            var texts = new System.Collections.Generic.List<string>();
+            IAsyncResult click = form.BeginInvoke(new Action(() => Call(strHandler, null, EventArgs.Empty)));
+            while (!click.IsCompleted)
+            {
+                // Mono's message box is a form of its own, its text in msgbox_text
+                form.Invoke(new Action(() =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                    {
+                        texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                        box.Close();
+                    }
+                }));
+                Thread.Sleep(100);
+            }
+            form.EndInvoke(click);
+            return texts.ToArray();
+        }
+
         // hidden to the tray, then a double-click on the tray icon
         public void ShowFromTray()
         {
@@ -74,11 +96,12 @@ namespace SuiteTests
 
         public bool Enabled(string strName) { return (bool)form.Invoke(new Func<bool>(() => Control<Control>(strName).Enabled)); }
 
-        // the updater stand-in, or another program, as the updater in the work folder
-        public void PutUpdater(string strProgram)
+        // the product tools' stand-in, or another program, as a tool in the work folder
+        public void PutTool(string strPath, string strProgram = null)
         {
-            Directory.CreateDirectory(Path.Combine(strDir, "RALSABEXUpdater"));
-            File.Copy(strProgram, Path.Combine(strDir, "RALSABEXUpdater", "RALSABEXUpdater.exe"), true);
+            string strTarget = Path.Combine(strDir, strPath);
+            Directory.CreateDirectory(Path.GetDirectoryName(strTarget));
+            File.Copy(strProgram ?? Path.Combine(Helpers.OutDir, "Tools", "RALSABEXUpdater.exe"), strTarget, true);
         }
 
         public bool Shown(string strName) { return (bool)form.Invoke(new Func<bool>(() => Control<Control>(strName).Visible)); }
@@ -163,7 +186,7 @@ namespace SuiteTests
                 var options = new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = strExe };
                 var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(options, String.Format("[assembly: System.Reflection.AssemblyFileVersion(\"{0}\")] class P {{ static void Main() {{ }} }}", channel.Item1));
                 Assert.False(results.Errors.HasErrors);
-                calvotia.PutUpdater(strExe);
+                calvotia.PutTool("RALSABEXUpdater/RALSABEXUpdater.exe", strExe);
                 Assert.Equal(channel.Item1, calvotia.Call("GetVersionFromFECAPP", "RALSABEXUpdater"));
                 Assert.Equal(channel.Item2, calvotia.Field("nVersionState"));
             }
@@ -241,6 +264,151 @@ namespace SuiteTests
             CalvoTia.Form1.listAllocatePorts.Remove(nPort);
             Assert.False(CalvoTia.Form1.UpdateHeartbeat("nobody", 1));
             Assert.False(CalvoTia.Form1.DeletePluginData("nobody"));
+        }
+
+        string Queue(string strId, string strCommand, string strParameters)
+        {
+            return (string)calvotia.Call("ServerPipesMessageHandler", String.Format("{{\"command_id\":\"{0}\",\"command\":\"{1}\",\"parameters\":{{{2}}}}}", strId, strCommand, strParameters));
+        }
+
+        static JObject Result(PipeListener taltato, string strId, string strCommand)
+        {
+            return JObject.Parse(taltato.WaitFor(String.Format("\"command_id\":\"{0}\",\"do_command\":\"{1}\"", strId, strCommand), 60));
+        }
+
+        [Fact]
+        public void TheToolCommandsRunTheirToolsAndAreReportedToTaltaTo()
+        {
+            foreach (string strTool in new[] { "RALSABEXDownloader/RALSABEXDownloader.exe", "RALSABEXUpdater/FECOTA.exe", "RALSABEXUpdater/RALSABEXUpdater.exe", "RALSABEX_XPOS_4thBoard_Tester.exe", "fecpos_frp/callfrpc.bat" })
+                calvotia.PutTool(strTool);
+            File.WriteAllText(Path.Combine(calvotia.strDir, "fecpos_frp", "frpc_org.ini"), "[vnc]\nremote_port = 8900\n");
+            calvotia.Call("GetVersionFromFECAPP", "RALSABEXUpdater");
+            string strLog = Path.Combine(calvotia.strDir, "tools.log");
+            // what the licence check sets for a licence that enables these functions
+            string[] flags = { "bFileDeploy", "bFileLaunch", "bAPUpdate", "bVNC", "bStartVNC" };
+            foreach (string strFlag in flags)
+                calvotia.Field(strFlag, true);
+            try
+            {
+                using (new Internet())
+                using (var taltato = new PipeListener("TaltaToPipe"))
+                {
+                    Assert.Equal("{\"command_id\":\"t1\",\"command_status\":\"queued\"}", Queue("t1", "download-file", "\"link\":\"http://files/a.zip\",\"md5\":\"m1\",\"encode\":\"base64\",\"destination_path\":\"\""));
+                    Queue("t2", "launch-file", "\"link\":\"http://files/b.exe\",\"md5\":\"m2\",\"encode\":\"none\",\"filetype\":\"exe\",\"execparm\":\"/S\"");
+                    Queue("t3", "ap-update", "\"old_apname\":\"OldAp\",\"link\":\"http://files/c.msi\",\"md5\":\"m3\",\"encode\":\"none\",\"filetype\":\"msi\",\"uninstall_cmd\":\"remove%20all\",\"install_cmd\":\"setup\",\"new_apname\":\"NewAp\"");
+                    Queue("t4", "ota-update", "\"link\":\"http://files/ota\"");
+                    Queue("t5", "set-ioboard", "\"ioboard\":\"4th\",\"io\":\"cashdrawer\",\"set\":\"level_24v\"");
+                    Queue("t6", "set-ioboard", "\"ioboard\":\"4th\",\"io\":\"cashdrawer\",\"set\":\"level_5v\"");
+                    Queue("t7", "vnc-connect", "\"port\":\"8901\"");
+                    Queue("t8", "ralsabex-update", "\"runmode\":\"silent\"");
+                    Queue("t9", "license-update", "");
+
+                    foreach (var job in new[] { Tuple.Create("t1", "download-file"), Tuple.Create("t2", "launch-file"), Tuple.Create("t3", "ap-update"), Tuple.Create("t4", "ota-update"), Tuple.Create("t7", "vnc-connect"), Tuple.Create("t8", "ralsabex-update"), Tuple.Create("t9", "license-update") })
+                        Assert.Equal("completed", (string)Result(taltato, job.Item1, job.Item2)["command_status"]);
+                    JObject board = Result(taltato, "t5", "set-ioboard");
+                    Assert.Equal("completed", (string)board["command_status"]);
+                    Assert.Equal("ralsabex_xpos_4thboard", (string)board["update_table"]);
+                    // the cash drawer has no 5 V level
+                    Assert.Equal("Set IO Port Parameter Error", (string)Result(taltato, "t6", "set-ioboard")["respond"]["error_message"]);
+                    taltato.WaitFor("\"command\":\"pass_agreement\"");
+
+                    Assert.Equal(String.Format("[{0}]\nremote_port = 8901\n", CalvoTia.Form1.strSerialNumber), File.ReadAllText(Path.Combine(calvotia.strDir, "fecpos_frp", "frpc.ini")));
+                    Assert.Equal(new[] {
+                        "RALSABEXDownloader Download http://files/a.zip C:\\Users\\Public\\Downloads m1 none base64",
+                        "RALSABEXDownloader Launch http://files/b.exe C:\\Users\\Public\\Downloads m2 none none exe /S",
+                        "RALSABEXDownloader APUpdate OldAp remove all http://files/c.msi C:\\Users\\Public\\Downloads m3 none none msi setup NewAp",
+                        "FECOTA RunUpdate http://files/ota",
+                        "RALSABEX_XPOS_4thBoard_Tester SetCashDrawerPwrSel 24v",
+                        "callfrpc ",
+                        String.Format("RALSABEXUpdater RunSilentUpdate {0}\\release\\", calvotia.Field("strRALSABEXUpdateServer")) }, File.ReadAllLines(strLog));
+                }
+            }
+            finally
+            {
+                foreach (string strFlag in flags)
+                    calvotia.Field(strFlag, false);
+                File.Delete(strLog);
+            }
+        }
+
+        [Fact]
+        public void APluginIsDeployedStartedStoppedAndRemoved()
+        {
+            calvotia.PutTool("RALSABEXDownloader/RALSABEXDownloader.exe");
+            calvotia.PutTool("plugin_ctl.exe");
+            string strCtl = Path.Combine(calvotia.strDir, "plugin_ctl.exe"), strLog = Path.Combine(calvotia.strDir, "tools.log");
+            try
+            {
+                using (var taltato = new PipeListener("TaltaToPipe"))
+                {
+                    Assert.Equal("{\"command_id\":\"p1\",\"command_status\":\"queued\",\"command_type\":\"plugin_deploy\"}", Queue("p1", "plugin_deploy", "\"plugin_package_windows_name\":\"deploy_test\",\"plugin_link\":\"http://files/p.exe\",\"file_md5\":\"m\",\"install_cmd\":\"\",\"install_options\":\"/S\""));
+                    Assert.Equal("completed", (string)Result(taltato, "p1", "plugin_deploy")["command_status"]);
+                    string strId = "", strPort = "", strInterval = "";
+                    Assert.True(CalvoTia.Form1.GetPluginData("deploy_test", ref strId, ref strPort, ref strInterval));
+                    Assert.Equal("p1", strId);
+                    Assert.InRange(int.Parse(strPort), 49152, 65535);
+                    Assert.Contains("\"deploy_test\"", File.ReadAllText("/fecplugin.cfg"));
+
+                    Queue("p2", "plugin_manual_start", String.Format("\"plugin_package_windows_name\":\"deploy_test\",\"start_cmd\":\"{0}\"", strCtl));
+                    Queue("p3", "plugin_manual_stop", String.Format("\"plugin_package_windows_name\":\"deploy_test\",\"stop_cmd\":\"{0}\"", strCtl));
+                    Queue("p4", "plugin_remove", "\"plugin_package_windows_name\":\"deploy_test\",\"uninstall_cmd\":\"uninstall\"");
+                    Assert.Equal("completed", (string)Result(taltato, "p2", "plugin_manual_start")["command_status"]);
+                    Assert.Equal("completed", (string)Result(taltato, "p3", "plugin_manual_stop")["command_status"]);
+                    Assert.Equal("completed", (string)Result(taltato, "p4", "plugin_remove")["command_status"]);
+                    Assert.False(CalvoTia.Form1.GetPluginData("deploy_test", ref strId, ref strPort, ref strInterval));
+                    Assert.DoesNotContain("\"deploy_test\"", File.ReadAllText("/fecplugin.cfg"));
+                    Assert.Equal(new[] { "RALSABEXDownloader APInstall deploy_test http://files/p.exe C:\\Users\\Public\\Downloads m none base64 exe /S", "plugin_ctl ", "plugin_ctl ", "RALSABEXDownloader APRemove deploy_test uninstall" }, File.ReadAllLines(strLog));
+                }
+            }
+            finally
+            {
+                File.Delete(strLog);
+                File.Delete("/fecplugin.cfg");
+            }
+        }
+
+        [Fact]
+        public void AlarmSettingsGoToZendaLiaAndItsAnswerIsReported()
+        {
+            string strRule = "\"alarm_item\":\"RAM Loading\",\"alarm_operator\":\">\",\"condition_value\":\"200\",\"alarm_triggered_duration\":\"1\",\"edge_monitoring_interval\":\"1\",\"triggered\":false,\"repeat_times\":0";
+            try
+            {
+                using (var taltato = new PipeListener("TaltaToPipe"))
+                {
+                    using (ZendaLiaTests.StartZendaLia())
+                    {
+                        Assert.Equal("{\"command_id\":\"a1\",\"command_status\":\"queued\"}", Queue("a1", "create_alarm_setting", strRule));
+                        Assert.Equal("deployed", (string)Result(taltato, "a1", "create_alarm_setting")["command_status"]);
+                        Assert.Equal("a1", (string)JObject.Parse(File.ReadAllText("/zendalia.cfg"))["data"][0]["command_id"]);
+                        Queue("a1", "reset_alarm_setting", "");
+                        Assert.Equal("reset", (string)Result(taltato, "a1", "reset_alarm_setting")["command_status"]);
+                        Queue("a1", "delete_alarm_setting", "");
+                        Assert.Equal("deployed", (string)Result(taltato, "a1", "delete_alarm_setting")["command_status"]);
+                        Assert.Equal("0", (string)JObject.Parse(File.ReadAllText("/zendalia.cfg"))["count"]);
+                    }
+                    // ZendaLia is not running
+                    Queue("a2", "update_alarm_setting", strRule);
+                    Assert.Equal("failed", (string)Result(taltato, "a2", "update_alarm_setting")["command_status"]);
+                }
+            }
+            finally
+            {
+                File.Delete("/zendalia.cfg");
+            }
+        }
+
+        [Fact]
+        public void PeripheralCommandsGoToThePeripheryService()
+        {
+            using (var periphery = new MonoProcess("Periphery/periphery.exe", "", Helpers.TempDir()))
+            {
+                Assert.True(periphery.WaitFor("listening"), periphery.Output);
+                foreach (string strCommand in new[] { "device_peripherals_information", "update_peripheral_driver", "update_peripheral_firmware" })
+                {
+                    Assert.Equal(String.Format("{{\"command_id\":\"{0}_1\",\"command_status\":\"queued\"}}", strCommand), Queue(strCommand + "_1", strCommand, "\"device\":\"printer\""));
+                    Assert.True(periphery.WaitFor(String.Format("{{\"function\":\"{0}\",\"parameters\":{{\"periphery_command\":{{\"command_id\":\"{0}_1\",\"command\":\"{0}\",\"parameters\":{{\"device\":\"printer\"}}}}}}}}", strCommand)), periphery.Output);
+                }
+            }
         }
 
         // a plugin's gRPC server: plugin_command answers the command it got
@@ -364,6 +532,46 @@ namespace SuiteTests
         }
     }
 
+    // The serial-number entry of the error page, tried from behind the licence check that shows it,
+    // with the periphery stand-in running the SN tool.
+    public class CalvoTiaFormSerialNumberTests : IDisposable
+    {
+        readonly CalvoTiaForm calvotia = CalvoTiaForm.Get();
+
+        public void Dispose()
+        {
+            File.Delete("/tempfake.cfg");
+            File.Delete(Path.Combine(calvotia.strDir, "tools.log"));
+        }
+
+        string[] Confirm(string strSN)
+        {
+            calvotia.form.Invoke(new Action(() => calvotia.Control<TextBox>("textBox_InputSN").Text = strSN));
+            return calvotia.ClickAnswering("button_Confirm_Click");
+        }
+
+        [Fact]
+        public void AKnownSerialNumberGoesThroughTheSNToolAndRestartsTheServices()
+        {
+            calvotia.PutTool("SNTool.exe");
+            calvotia.PutTool("RALSABEXRestart.exe");
+            string strPeripheryDir = Helpers.TempDir();
+            using (var periphery = new MonoProcess("Periphery/periphery.exe", "", strPeripheryDir))
+            {
+                Assert.True(periphery.WaitFor("listening"), periphery.Output);
+                // 17 characters, then a prefix that sn.cfg has no tool for
+                Assert.Equal(new[] { "The input name rules are incorrect" }, Confirm("RSXEDG12345678901"));
+                Assert.Equal(new[] { "The input name rules are incorrect" }, Confirm("ABCDEF123456789012"));
+                Assert.False(File.Exists("/tempfake.cfg"));
+
+                Assert.Equal(new[] { "The serial number was successfully updated" }, Confirm("RSXEDG123456789012"));
+                Assert.Equal("RSXEDG123456789012", File.ReadAllText(Path.Combine(strPeripheryDir, "serialnumber.txt")));
+                Assert.Equal("RSXEDG123456789012", File.ReadAllText("/tempfake.cfg"));
+                Assert.Equal(new[] { "RALSABEXRestart clean_ora_config", "RALSABEXRestart restart_ora_all" }, File.ReadAllLines(Path.Combine(calvotia.strDir, "tools.log")));
+            }
+        }
+    }
+
     // Exit ends the form, so these run after CalvoTiaFormTests.
     public class CalvoTiaFormExitTests
     {
@@ -381,7 +589,7 @@ namespace SuiteTests
             Assert.Equal("Enable VNC", vnc.Text);
             Assert.False((bool)calvotia.Field("bStartVNC"));
 
-            calvotia.PutUpdater(Path.Combine(Helpers.OutDir, "Tools", "RALSABEXUpdater.exe"));
+            calvotia.PutTool("RALSABEXUpdater/RALSABEXUpdater.exe");
             calvotia.Call("GetVersionFromFECAPP", "RALSABEXUpdater");
             calvotia.Field("bEdgeUpdate", true);
             string strLog = Path.Combine(calvotia.strDir, "tools.log");

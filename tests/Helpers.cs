@@ -140,7 +140,7 @@ namespace SuiteTests
     {
         public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> testCollections)
         {
-            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTiaFormTests") || c.DisplayName.Contains("CalvoTiaFormJobTests") || c.DisplayName.Contains("CalvoTiaFormPairingTests") || c.DisplayName.Contains("CalvoTiaFormHubTests") ? 2 : c.DisplayName.Contains("CalvoTiaFormExitTests") ? 3 : c.DisplayName.Contains("CalvoTia") ? 4 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
+            return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("CalvoTiaFormExitTests") ? 3 : c.DisplayName.Contains("CalvoTiaForm") ? 2 : c.DisplayName.Contains("CalvoTia") ? 4 : c.DisplayName.Contains("TaltaToFormTests") ? 1 : 0);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace SuiteTests
 
         public void Dispose() { File.Delete(strConfig); }
 
-        static MonoProcess StartZendaLia()
+        internal static MonoProcess StartZendaLia()
         {
             string strDir = Helpers.TempDir();
             foreach (string strExe in new[] { "query.exe", "query_org.exe", "org2.exe" })

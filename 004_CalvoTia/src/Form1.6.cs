@@ -364,7 +364,7 @@ namespace CalvoTia
             {
                 string strCommandID = job.command_id; // for report job result 
                 string strPluginWindowsName = job.parameters.plugin_package_windows_name;
-                if (RunProcess2(job.parameters.start_cmd, "") == 0)
+                if (RunProcess2((string)job.parameters.start_cmd, "") == 0)
                 {
                     SendJobResult(strCommandID, strCommand, "completed", String.Format("{0}", GetTimeStamp()), "", "");
                 }
@@ -377,7 +377,7 @@ namespace CalvoTia
             {
                 string strCommandID = job.command_id; // for report job result 
                 string strPluginWindowsName = job.parameters.plugin_package_windows_name;
-                if (RunProcess2(job.parameters.stop_cmd, "") == 0)
+                if (RunProcess2((string)job.parameters.stop_cmd, "") == 0)
                 {
                     SendJobResult(strCommandID, strCommand, "completed", String.Format("{0}", GetTimeStamp()), "", "");
                 }
