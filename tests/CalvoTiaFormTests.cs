@@ -368,9 +368,9 @@ namespace SuiteTests
         }
 
         [Fact]
-        public void AlarmSettingsGoToZendaLiaAndItsAnswerIsReported()
+        public void AlarmSettingsGoToZendaLiaAndItsAlertsComeBackToTaltaTo()
         {
-            string strRule = "\"alarm_item\":\"RAM Loading\",\"alarm_operator\":\">\",\"condition_value\":\"200\",\"alarm_triggered_duration\":\"1\",\"edge_monitoring_interval\":\"1\",\"triggered\":false,\"repeat_times\":0";
+            string strRule = "\"alarm_item\":\"RAM Loading\",\"alarm_operator\":\">=\",\"condition_value\":\"0\",\"alarm_triggered_duration\":\"1\",\"edge_monitoring_interval\":\"1\",\"triggered\":false,\"repeat_times\":0";
             try
             {
                 using (var taltato = new PipeListener("TaltaToPipe"))
@@ -380,6 +380,8 @@ namespace SuiteTests
                         Assert.Equal("{\"command_id\":\"a1\",\"command_status\":\"queued\"}", Queue("a1", "create_alarm_setting", strRule));
                         Assert.Equal("deployed", (string)Result(taltato, "a1", "create_alarm_setting")["command_status"]);
                         Assert.Equal("a1", (string)JObject.Parse(File.ReadAllText("/zendalia.cfg"))["data"][0]["command_id"]);
+                        // the rule fires: ZendaLia's alert reaches TaltaTo through the edge server
+                        Assert.Equal("a1", (string)JObject.Parse(taltato.WaitFor("alarm_triggered_job"))["iotmessage"]["data"]["command_id"]);
                         Queue("a1", "reset_alarm_setting", "");
                         Assert.Equal("reset", (string)Result(taltato, "a1", "reset_alarm_setting")["command_status"]);
                         Queue("a1", "delete_alarm_setting", "");
