@@ -432,7 +432,7 @@ namespace SuiteTests
             using (var taltato = new PipeListener("TaltaToPipe"))
             {
                 string strLater = String.Format("{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.AddSeconds(5));
-                Func<string, string, string, string, string> Send = (strId, strCommand, strPlugin, strTime) => (string)calvotia.Call("ServerPipesMessageHandler", String.Format("{{\"command_id\":\"{0}\",\"command\":\"{1}\",\"parameters\":{{\"plugin_package_windows_name\":\"{2}\",\"plugin_cmd\":{{\"say\":\"{0}\"}},\"schedule_time\":\"{3}\"}}}}", strId, strCommand, strPlugin, strTime));
+                Func<string, string, string, string, string> Send = (strId, strCommand, strPlugin, strTime) => Queue(strId, strCommand, String.Format("\"plugin_package_windows_name\":\"{1}\",\"plugin_cmd\":{{\"say\":\"{0}\"}},\"schedule_time\":\"{2}\"", strId, strPlugin, strTime));
                 Assert.Equal("{\"command_id\":\"job_later\",\"command_status\":\"queued\",\"command_type\":\"plugin_cmd\"}", Send("job_later", "plugin_cmd", "nobody", strLater));
                 Assert.Equal("{\"command_id\":\"job_now\",\"command_status\":\"queued\",\"command_type\":\"plugin_cmd\"}", Send("job_now", "plugin_cmd", "cmd_test", ""));
                 Assert.Equal("{\"command_id\":\"job_other\",\"command_status\":\"failed\"}", Send("job_other", "no-such-command", "", ""));
