@@ -124,8 +124,11 @@ namespace TaltaTo
         #endregion
 
         #region fuction
+        private static readonly object oErrorLogLock = new object();
         private static void ErrorLog(string strErr)
         {
+            // sends that overlap can fail together; one writer at a time keeps the file open for each
+            lock (oErrorLogLock)
             if (bErrorToLogFile)
             {
                 if(bLanuchBySystemAccount == true)
