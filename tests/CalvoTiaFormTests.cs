@@ -445,6 +445,10 @@ namespace SuiteTests
                 Assert.DoesNotContain(taltato.Messages, m => m.Contains("job_later"));
                 Assert.Equal("failed", (string)JObject.Parse(taltato.WaitFor("job_later", 15))["command_status"]);
                 Assert.True(DateTime.Now >= DateTime.Parse(strLater));
+
+                // a command the queue takes but cannot run is reported as not supported
+                Assert.Equal("{\"command_id\":\"job_test\",\"command_status\":\"queued\"}", Queue("job_test", "test-command", ""));
+                Assert.Equal("Command not support", (string)Result(taltato, "job_test", "test-command")["respond"]["error_message"]);
             }
             plugin.ShutdownAsync().Wait();
             CalvoTia.Form1.DeletePluginData("cmd_test");

@@ -195,6 +195,7 @@ namespace CalvoTia
                     }
                     else if (string.Compare(strCmd, "test-command") == 0)
                     {
+                        AddJobQueue(this, jObj);
                         bRunJob = true;
                     }
 
