@@ -61,6 +61,14 @@ namespace SuiteTests
 
         public T Control<T>(string strName) { return (T)Field(strName); }
 
+        // a click at a point of a panel, as a person aims it: the shown control under it gets the click
+        public void ClickAt(string strPanel, int x, int y)
+        {
+            Control target = (Control)form.Invoke(new Func<Control>(() => Control<Control>(strPanel).GetChildAtPoint(new System.Drawing.Point(x, y), GetChildAtPointSkip.Invisible)));
+            Assert.True(target != null, String.Format("nothing to click at {0},{1} in {2}", x, y, strPanel));
+            form.Invoke(new Action(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { EventArgs.Empty })));
+        }
+
         // a click whose message boxes are answered OK as they come up: their texts
         public string[] ClickAnswering(string strHandler)
         {
@@ -132,9 +140,14 @@ namespace SuiteTests
                 string strSerial = (string)calvotia.Field("strSerialNumber");
                 Assert.Equal(strSerial, calvotia.Text("textBox_ProductSN"));
                 Assert.Equal(strSerial.Substring(0, 8), calvotia.Text("textBox_ModelName"));
-                calvotia.Click("pictureBox_Features_Disable_Click_1");
+                // the middle of the Features tab, then of the Smart Pairing tile, then its Cancel
+                calvotia.ClickAt("panel_Buttons", 143 + 70, 2 + 21);
                 Assert.True(calvotia.Shown("panel_Features"), "features");
                 Assert.Equal("Disconnected", calvotia.Text("textBox_SmartParing"));
+                calvotia.ClickAt("panel_Features", 424 + 103, 99);
+                Assert.True(calvotia.Shown("panel_SmartParing_Off"), "smart pairing settings");
+                calvotia.ClickAt("panel_SmartParing_Off", 336 + 58, 356 + 16);
+                Assert.False(calvotia.Shown("panel_SmartParing_Off"));
             }
         }
     
