@@ -133,8 +133,8 @@ namespace SuiteTests
             Type program = typeof(CaldeLin.Program);
             Func<string, FieldInfo> field = (strName) => program.GetField(strName, BindingFlags.NonPublic | BindingFlags.Static);
             field("strConfigAutoParing").SetValue(null, "enable");
-            field("strConfigSSID").SetValue(null, "Net A");
-            field("strConfigKey").SetValue(null, "pass-word");
+            field("strConfigSSID").SetValue(null, "Joe's Net");
+            field("strConfigKey").SetValue(null, "pass'word");
             field("strConfigXmlProfile").SetValue(null, "<WLANProfile><name>Net</name></WLANProfile>");
             Assert.True((bool)program.GetMethod("WriteParingConfigFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
 
@@ -143,7 +143,8 @@ namespace SuiteTests
             Assert.True((bool)program.GetMethod("GetParingConfigFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
             Assert.Equal("enable", field("strConfigAutoParing").GetValue(null));
             Assert.Equal("yes", field("strConfigPared").GetValue(null));
-            Assert.Equal("pass-word", field("strConfigKey").GetValue(null));
+            Assert.Equal("Joe's Net", field("strConfigSSID").GetValue(null));
+            Assert.Equal("pass'word", field("strConfigKey").GetValue(null));
             Assert.Equal("<WLANProfile><name>Net</name></WLANProfile>", field("strConfigXmlProfile").GetValue(null));
         }
     }

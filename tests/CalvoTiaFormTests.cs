@@ -459,7 +459,9 @@ namespace SuiteTests
                 Assert.Equal("failed", (string)JObject.Parse(taltato.WaitFor("job_later", 15))["command_status"]);
                 Assert.True(DateTime.Now >= DateTime.Parse(strLater));
 
+                // a schedule that is not a date leaves that job waiting and the queue running;
                 // a command the queue takes but cannot run is reported as not supported
+                Send("job_bad", "plugin_cmd", "nobody", "not a date");
                 Assert.Equal("{\"command_id\":\"job_test\",\"command_status\":\"queued\"}", Queue("job_test", "test-command", ""));
                 Assert.Equal("Command not support", (string)Result(taltato, "job_test", "test-command")["respond"]["error_message"]);
             }
@@ -497,7 +499,7 @@ namespace SuiteTests
                 Assert.True(caldelin.WaitFor("Current connected ssid:"), caldelin.Output);
                 // CalvoTia waits 100 ms for the answer: CaldeLin answers at once once it has answered
                 Assert.True(Helpers.WaitUntil(() => new PipesClientTest.PipeClient().SendAndGet("{\"command_id\":\"x\",\"command\":\"get-apinfo\"}", "CaldeLinPipe").Length > 0, 10));
-                Confirm("HomeNet", "secret-pass");
+                Confirm("Joe's Net", "secret-pass");
                 Assert.Equal("Connecting...", calvotia.Text("textBox_SmartParing"));
                 Assert.True(Helpers.WaitUntil(() => calvotia.Text("textBox_SmartParing") == "Connected", 30), caldelin.Output);
                 vhclient.WaitFor("MANUAL HUB ADD");

@@ -564,9 +564,8 @@ namespace CalvoTia
                 strEnable = "disable";
             }
             string strMessage = "";
-            // The SSID and password go into the single-quoted message as they are, with no
-            // escaping.
-            strMessage = string.Format("{{command_id:'abc12345',command:'connect-ap',parameters:{{'paringConfig':{{'autoParing':'{0}','pared':'no','ssid':'{1}','key':'{2}','xml':''}}}}}}", strEnable, strSSID, strPW);
+            // The SSID and password go into the single-quoted message as quoted JSON strings.
+            strMessage = string.Format("{{command_id:'abc12345',command:'connect-ap',parameters:{{'paringConfig':{{'autoParing':'{0}','pared':'no','ssid':{1},'key':{2},'xml':''}}}}}}", strEnable, JsonConvert.ToString(strSSID, '\''), JsonConvert.ToString(strPW, '\''));
             string strResponse = _pipeClient.SendAndGet(strMessage, "CaldeLinPipe", 100);
             // Any non-empty reply counts as accepted. The UI shows "Connecting..." and the virtual
             // hub as disconnected until the next ShowForm queries the real state.
@@ -620,7 +619,7 @@ namespace CalvoTia
                 strEnable = "disable";
             }
             string strMessage = "";
-            strMessage = string.Format("{{command_id:'abc12345',command:'connect-ap',parameters:{{'paringConfig':{{'autoParing':'{0}','pared':'no','ssid':'{1}','key':'{2}','xml':''}}}}}}", strEnable, strSSID, strPW);
+            strMessage = string.Format("{{command_id:'abc12345',command:'connect-ap',parameters:{{'paringConfig':{{'autoParing':'{0}','pared':'no','ssid':{1},'key':{2},'xml':''}}}}}}", strEnable, JsonConvert.ToString(strSSID, '\''), JsonConvert.ToString(strPW, '\''));
             string strResponse = _pipeClient.SendAndGet(strMessage, "CaldeLinPipe", 100);
             if (strResponse.Length > 0)
             {

@@ -109,13 +109,12 @@ namespace CalvoTia
 
             if (string.Compare(strServerName, "GRPCPeripheryServer") == 0)
             {
+                Grpc.Core.Channel channel = new Grpc.Core.Channel("127.0.0.1:9009", Grpc.Core.ChannelCredentials.Insecure);
                 try
                 {
-                    // Each call opens its own channel and shuts it down before parsing the reply.
-                    Grpc.Core.Channel channel = new Grpc.Core.Channel("127.0.0.1:9009", Grpc.Core.ChannelCredentials.Insecure);
+                    // Each call opens its own channel and shuts it down once the reply is handled.
                     GRPCPeripheryServer.gRPC.gRPCClient client = new GRPCPeripheryServer.gRPC.gRPCClient(channel);
                     GRPCPeripheryServer.messageReply reply = client.message2periphery(new GRPCPeripheryServer.messageRequest() { Message = strData });
-                    channel.ShutdownAsync().Wait();
 
                     // A reply without a returns object throws during dynamic binding, and the
                     // catch below logs it as a failure.
@@ -134,15 +133,18 @@ namespace CalvoTia
                 {
                     ErrorLog(String.Format("CallGRPCServer Error:{0}", ex.Message));
                 }
+                finally
+                {
+                    channel.ShutdownAsync().Wait();
+                }
             }
             else if (string.Compare(strServerName, "GRPCAlarmServer") == 0)
             {
+                Grpc.Core.Channel channel = new Grpc.Core.Channel("127.0.0.1:9008", Grpc.Core.ChannelCredentials.Insecure);
                 try
                 {
-                    Grpc.Core.Channel channel = new Grpc.Core.Channel("127.0.0.1:9008", Grpc.Core.ChannelCredentials.Insecure);
                     GRPCAlarmServer.gRPC.gRPCClient client = new GRPCAlarmServer.gRPC.gRPCClient(channel);
                     GRPCAlarmServer.messageReply reply = client.message2alarm(new GRPCAlarmServer.messageRequest() { Message = strData });
-                    channel.ShutdownAsync().Wait();
 
                     dynamic jsondata = Newtonsoft.Json.JsonConvert.DeserializeObject(reply.Message.ToString());
 
@@ -158,6 +160,10 @@ namespace CalvoTia
                 catch (Exception ex)
                 {
                     ErrorLog(String.Format("CallGRPCServer Error:{0}", ex.Message));
+                }
+                finally
+                {
+                    channel.ShutdownAsync().Wait();
                 }
             }
 

@@ -319,7 +319,7 @@ namespace CalvoTia
             }
             catch (Exception ex)
             {
-
+                ErrorLog(String.Format("ServerPipesMessageHandler: {0}", ex.Message));
             }
             return msg;
         }

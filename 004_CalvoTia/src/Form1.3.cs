@@ -79,6 +79,7 @@ namespace CalvoTia
                     // is where an unreachable service throws.
                     string serversion = RALSABEXServicecounter.GetData("version");
                     ErrorLog(string.Format("RALSABEXServiceIPC version = {0}", serversion));
+                    bRALSABEXServiceIPCOK = true;
                 }
                 catch (Exception ex)
                 {
@@ -87,7 +88,6 @@ namespace CalvoTia
                     return;
                 }
             }
-            bRALSABEXServiceIPCOK = true;
         }
         #endregion
 

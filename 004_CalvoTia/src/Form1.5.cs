@@ -38,11 +38,11 @@ namespace CalvoTia
                     ret = true;
                     break;
                 }
-                // Throws FormatException if the schedule text is not a date; parsed in local time
-                // to match DateTime.Now.
-                DateTime AC_time = System.Convert.ToDateTime(schedule_time);
+                // A schedule text that is not a date is never due; parsed in local time to match
+                // DateTime.Now.
+                DateTime AC_time;
                 // A job whose time is exactly now counts as due.
-                if ((DateTime.Now - AC_time).TotalSeconds >= 0)
+                if (DateTime.TryParse(schedule_time, out AC_time) && (DateTime.Now - AC_time).TotalSeconds >= 0)
                 {
                     currJob = JobData.data[i];
                     ret = true;
@@ -59,7 +59,7 @@ namespace CalvoTia
             // Matches non-empty text between brackets that holds no bracket itself; "a [x [y] z]"
             // yields "y".
             var testRegex1 = "\\[([^\\[\\]]+)\\]";
-            MatchCollection matchResult1 = Regex.Matches(strProcessAsyncOutput, testRegex1);
+            MatchCollection matchResult1 = Regex.Matches(strErrorMessage, testRegex1);
             // Each match overwrites the last, so the final bracketed text wins; "" when none.
             foreach (var item1 in matchResult1)
             {

@@ -395,6 +395,7 @@ namespace CalvoTia
                 string strData = JsonConvert.SerializeObject(objPluginData);
                 int intSendRData = -1;
                 string strRData = "";
+                Grpc.Core.Channel pluginChannel = null;
                 try
                 {
                     string strTargetAPName = strPluginWindowsName;
@@ -404,10 +405,9 @@ namespace CalvoTia
                     string strPluginPort = "";
                     if (GetPluginData(strTargetAPName, ref strComputedUUID, ref strPort, ref strPluginPort))
                     {
-                        Grpc.Core.Channel pluginChannel = new Grpc.Core.Channel(String.Format("127.0.0.1:{0}", strPort), Grpc.Core.ChannelCredentials.Insecure);
+                        pluginChannel = new Grpc.Core.Channel(String.Format("127.0.0.1:{0}", strPort), Grpc.Core.ChannelCredentials.Insecure);
                         var pluginClient = new GRPCPluginServer.gRPC.gRPCClient(pluginChannel);
                         var pluginResults = pluginClient.message2plugin(new GRPCPluginServer.messageRequest { Message = strInputData });
-                        pluginChannel.ShutdownAsync().Wait();
                         dynamic jResult = JsonConvert.DeserializeObject(pluginResults.Message.ToString());
                         if (string.Compare((string)jResult.returns.return_status, "ok") == 0)
                         {
@@ -420,6 +420,13 @@ namespace CalvoTia
                 catch (Exception)
                 {
                     // nothing to do
+                }
+                finally
+                {
+                    if (pluginChannel != null)
+                    {
+                        pluginChannel.ShutdownAsync().Wait();
+                    }
                 }
                 if (intSendRData == 0)
                 {
@@ -439,13 +446,12 @@ namespace CalvoTia
                 int intSendRData = -1;
                 string strRData = "";
                 string strData = JsonConvert.SerializeObject(job);
+                Grpc.Core.Channel pluginChannel = new Grpc.Core.Channel("127.0.0.1:9008", Grpc.Core.ChannelCredentials.Insecure);
                 try
                 {
                     string strInputData = String.Format("{{\"function\":\"{0}\",\"parameters\":{{\"alarm_command\":{1}}}}}", strCommand, strData);
-                    Grpc.Core.Channel pluginChannel = new Grpc.Core.Channel("127.0.0.1:9008", Grpc.Core.ChannelCredentials.Insecure);
                     var pluginClient = new GRPCAlarmServer.gRPC.gRPCClient(pluginChannel);
                     var pluginResults = pluginClient.message2alarm(new GRPCAlarmServer.messageRequest { Message = strInputData });
-                    pluginChannel.ShutdownAsync().Wait();
                     dynamic jResult = JsonConvert.DeserializeObject(pluginResults.Message.ToString());
                     if (string.Compare((string)jResult.returns.return_status, "ok") == 0)
                     {
@@ -457,6 +463,10 @@ namespace CalvoTia
                 catch (Exception)
                 {
                     // nothing to do
+                }
+                finally
+                {
+                    pluginChannel.ShutdownAsync().Wait();
                 }
                 if (intSendRData == 0)
                 {
@@ -479,13 +489,12 @@ namespace CalvoTia
                      (string.Compare(strCommand, "update_peripheral_firmware") == 0))
             {
                 string strData = JsonConvert.SerializeObject(job);
+                Grpc.Core.Channel pluginChannel = new Grpc.Core.Channel("127.0.0.1:9009", Grpc.Core.ChannelCredentials.Insecure);
                 try
                 {
                     string strInputData = String.Format("{{\"function\":\"{0}\",\"parameters\":{{\"periphery_command\":{1}}}}}", strCommand, strData);
-                    Grpc.Core.Channel pluginChannel = new Grpc.Core.Channel("127.0.0.1:9009", Grpc.Core.ChannelCredentials.Insecure);
                     var pluginClient = new GRPCPeripheryServer.gRPC.gRPCClient(pluginChannel);
                     var pluginResults = pluginClient.message2periphery(new GRPCPeripheryServer.messageRequest { Message = strInputData });
-                    pluginChannel.ShutdownAsync().Wait();
                     dynamic jResult = JsonConvert.DeserializeObject(pluginResults.Message.ToString());
                     string strReturnStatus = jResult.returns.return_status;
                 }
@@ -493,13 +502,17 @@ namespace CalvoTia
                 {
                     // nothing to do
                 }
+                finally
+                {
+                    pluginChannel.ShutdownAsync().Wait();
+                }
             }
             else
             {
                 string strCommandID = job.command_id;
                 SendJobResult(strCommandID, strCommand, "failed", String.Format("{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.ToUniversalTime()), "", String.Format("{{\"error_message\":\"Command not support\"}}"));
             }
-            DeleteJobData(currJob);
+            DeleteJobData(job);
 
             if (InitState == 0)
             {

@@ -153,6 +153,7 @@ namespace CalvoTia
 
         void Trigger_RALSABEXPeriphery(bool bGetInfo)
         {
+            var channel = new Channel("127.0.0.1:9009", ChannelCredentials.Insecure);
             try
             {
                 string strMssage;
@@ -167,10 +168,8 @@ namespace CalvoTia
                 }
 
 
-                var channel = new Channel("127.0.0.1:9009", ChannelCredentials.Insecure);
                 var client = new GRPCPeripheryServer.gRPC.gRPCClient(channel);
                 var reply = client.message2periphery(new GRPCPeripheryServer.messageRequest { Message = strMssage });
-                channel.ShutdownAsync().Wait();
 
                 dynamic json_return = JsonConvert.DeserializeObject(reply.Message.ToString());
 
@@ -186,6 +185,10 @@ namespace CalvoTia
             catch (Exception ex)
             {
                 ErrorLog(string.Format("Not found RALSABEXPeriphery grpc: {0}", ex.Message));
+            }
+            finally
+            {
+                channel.ShutdownAsync().Wait();
             }
 
         }

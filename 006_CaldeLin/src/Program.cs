@@ -134,7 +134,7 @@ namespace CaldeLin
 			try
             {
 				string strXml = Convert.ToBase64String(System.Text.Encoding.GetEncoding("utf-8").GetBytes(strConfigXmlProfile));
-				string strTmp = string.Format("{{'paringConfig':{{'autoParing':'{0}','pared':'yes','ssid':'{1}','key':'{2}','xml':'{3}'}}}}", strConfigAutoParing, strConfigSSID, strConfigKey, strXml);
+				string strTmp = string.Format("{{'paringConfig':{{'autoParing':'{0}','pared':'yes','ssid':{1},'key':{2},'xml':'{3}'}}}}", strConfigAutoParing, JsonConvert.ToString(strConfigSSID, '\''), JsonConvert.ToString(strConfigKey, '\''), strXml);
 
 
 				System.IO.File.WriteAllText(strFilePath1, strTmp);
@@ -238,7 +238,7 @@ namespace CaldeLin
                     {
 						strParingStatus = "Disconnected";
 					}
-					strResult = string.Format("{{command_id:'abc12345',command:'get-apinfo',result:{{'paringStatus':'{0}','paringConfig': {{'autoParing': '{1}','pared' : '{2}','ssid': '{3}','key': '{4}','xml': ''}}}}}}", strParingStatus, strConfigAutoParing, strConfigPared, strConfigSSID, strConfigKey);
+					strResult = string.Format("{{command_id:'abc12345',command:'get-apinfo',result:{{'paringStatus':'{0}','paringConfig': {{'autoParing': '{1}','pared' : '{2}','ssid': {3},'key': {4},'xml': ''}}}}}}", strParingStatus, strConfigAutoParing, strConfigPared, JsonConvert.ToString(strConfigSSID, '\''), JsonConvert.ToString(strConfigKey, '\''));
 				}
 			}
 			catch (Exception ex)
@@ -286,7 +286,7 @@ namespace CaldeLin
 					if (wlanIface.InterfaceState == a)
 					{
                         Wlan.Dot11Ssid ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-						strResult = System.Text.Encoding.ASCII.GetString(ssid.SSID);
+						strResult = GetStringForSSID(ssid);
 						break;
 					}
 				}
@@ -352,7 +352,7 @@ namespace CaldeLin
 					if (wlanIface.InterfaceState == a)
 					{
 						Wlan.Dot11Ssid ssidd = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-						Console.WriteLine("CurrentConnection  {0}.", System.Text.Encoding.ASCII.GetString(ssidd.SSID));
+						Console.WriteLine("CurrentConnection  {0}.", GetStringForSSID(ssidd));
 					}
 					Console.WriteLine("DisconnectWifi & DeleteProfile....");
 					DisconnectWifi();
@@ -366,12 +366,13 @@ namespace CaldeLin
 						Console.WriteLine("ConnectionComplete.....");
 						WlanClient.WlanInterface newWifiNetWork = wlanIface;
                         Wlan.Dot11Ssid newWifiSes = newWifiNetWork.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-						Console.WriteLine("CurrentConnection  {0}.", System.Text.Encoding.ASCII.GetString(newWifiSes.SSID));
-						if ( String.Compare(System.Text.Encoding.ASCII.GetString(newWifiSes.SSID), strSSID) == 0)
+						Console.WriteLine("CurrentConnection  {0}.", GetStringForSSID(newWifiSes));
+						if ( String.Compare(GetStringForSSID(newWifiSes), strSSID) == 0)
                         {
 							Console.WriteLine("Connect to {0} OK", strSSID);
 							bResult = true;
 							ErrorLog(string.Format("ConnectToAP is connected."));
+							break;
 						}
 					}
 					else
@@ -433,7 +434,7 @@ namespace CaldeLin
 								&&
 								(string.Compare(strCurrentConnectSSID, strConfigSSID) == 0))
                             {
-								string strEvt = string.Format("{{command_id:'abc12345',command:'update-smartparing',parameters:{{'paringStatus':'connected','message':'','paringConfig':{{'autoParing':'{0}','pared':'yes','ssid':'{1}','key':'{2}','xml':''}}}}}}", strConfigAutoParing, strConfigSSID, strConfigKey);
+								string strEvt = string.Format("{{command_id:'abc12345',command:'update-smartparing',parameters:{{'paringStatus':'connected','message':'','paringConfig':{{'autoParing':'{0}','pared':'yes','ssid':{1},'key':{2},'xml':''}}}}}}", strConfigAutoParing, JsonConvert.ToString(strConfigSSID, '\''), JsonConvert.ToString(strConfigKey, '\''));
 								_pipeClient.SendAndGet(strEvt, "CalvoTiaPipe", 100);
 								strParingStatus = "Connected";
 								Console.WriteLine("Now Connected....");
@@ -489,7 +490,7 @@ namespace CaldeLin
 					WriteParingConfigFile();
 
 						string strMsg = string.Format("{0} is connected", strConfigSSID);
-						string strEvt = string.Format("{{command_id:'abc12345',command:'update-smartparing',parameters:{{'paringStatus':'connected','message':'{0}','paringConfig':{{'autoParing':'{1}','pared':'yes','ssid':'{2}','key':'{3}','xml':''}}}}}}", strMsg, strConfigAutoParing, strConfigSSID, strConfigKey);
+						string strEvt = string.Format("{{command_id:'abc12345',command:'update-smartparing',parameters:{{'paringStatus':'connected','message':{0},'paringConfig':{{'autoParing':'{1}','pared':'yes','ssid':{2},'key':{3},'xml':''}}}}}}", JsonConvert.ToString(strMsg, '\''), strConfigAutoParing, JsonConvert.ToString(strConfigSSID, '\''), JsonConvert.ToString(strConfigKey, '\''));
 						_pipeClient.SendAndGet(strEvt, "CalvoTiaPipe", 100);
 						strParingStatus = "Connected";
 				}

@@ -67,10 +67,12 @@ namespace NativeWifi
                     string strSSID = CurrentSSID;
                     if (strSSID.Length == 0)
                         throw new InvalidOperationException("The interface is not connected");
-                    byte[] ssid = Encoding.ASCII.GetBytes(strSSID);
+                    // as in the adapter's DOT11_SSID: a 32-byte buffer, of which SSIDLength bytes are the SSID
+                    byte[] ssid = new byte[32];
+                    int nLength = Encoding.ASCII.GetBytes(strSSID, 0, strSSID.Length, ssid, 0);
                     return new Wlan.WlanConnectionAttributes
                     {
-                        wlanAssociationAttributes = new Wlan.WlanAssociationAttributes { dot11Ssid = new Wlan.Dot11Ssid { SSID = ssid, SSIDLength = (uint)ssid.Length } }
+                        wlanAssociationAttributes = new Wlan.WlanAssociationAttributes { dot11Ssid = new Wlan.Dot11Ssid { SSID = ssid, SSIDLength = (uint)nLength } }
                     };
                 }
             }
