@@ -114,10 +114,9 @@ namespace SuiteTests
             var form = (TaltaTo.Form1)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(TaltaTo.Form1));
             Field(form, "strDeviceId", "SN1");
             Field(form, "strMessageVer", "V1.00");
-            Call(form, "CreateJobResultQueue");
             Func<string, string, JObject> shape = (strCommand, strRespond) =>
             {
-                Call(form, "RemoveAllJobResult");
+                Call(form, "CreateJobResultQueue");
                 Call(form, "AddJobResult", "id1", "success", "2024/03/05 10:00:00", "os_version", strCommand, strRespond);
                 var args = new object[] { 0, "", "" };
                 Call(form, "GetJobResultToMessage", args);

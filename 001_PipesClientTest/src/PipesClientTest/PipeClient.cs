@@ -12,13 +12,13 @@ namespace PipesClientTest
 
         private string strSend;
         private string strRetrun;
-        private static ManualResetEvent waitHandle;
+        private ManualResetEvent waitHandle;
         public bool Send(string SendStr, string PipeName, int TimeOut=1000)
         {
             bool bWork = false;
+            NamedPipeClientStream npc = new NamedPipeClientStream(@".", PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
             try
             {
-                NamedPipeClientStream npc = new NamedPipeClientStream(@".", PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
                 npc.Connect(TimeOut);
                 //將命令字串轉成byte後送出去
                 strSend = SendStr;
@@ -30,7 +30,7 @@ namespace PipesClientTest
             }
             catch (TimeoutException er)
             {
-               
+                npc.Dispose();
             }
             return bWork;
         }
@@ -38,9 +38,9 @@ namespace PipesClientTest
         //第一個非同步的儲存函式
         private void AsyncSend(IAsyncResult iar)
         {
+            NamedPipeClientStream st = (NamedPipeClientStream)iar.AsyncState;
             try
             {
-                NamedPipeClientStream st = (NamedPipeClientStream)iar.AsyncState;
                 st.EndWrite(iar);
                 st.Flush();
                 byte[] rBuffer = new byte[4096];
@@ -50,22 +50,25 @@ namespace PipesClientTest
 
                 //利用事件回傳回應值
                 PipeMessage(strSend, aaa);
-                //關閉串流
-                st.Close();
-                st.Dispose();
             }
             catch (Exception er)
             {
                
+            }
+            finally
+            {
+                //關閉串流
+                st.Close();
+                st.Dispose();
             }
         }
 
         public string SendAndGet(string SendStr, string PipeName, int TimeOut = 1000)
         {
             strRetrun = "";
+            NamedPipeClientStream npc = new NamedPipeClientStream(@".", PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
             try
             {
-                NamedPipeClientStream npc = new NamedPipeClientStream(@".", PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
                 npc.Connect(TimeOut);
                 //將命令字串轉成byte後送出去
                 strSend = SendStr;
@@ -78,16 +81,16 @@ namespace PipesClientTest
             }
             catch (TimeoutException er)
             {
-
+                npc.Dispose();
             }
             return strRetrun;
         }
 
         private void AsyncSend2(IAsyncResult iar)
         {
+            NamedPipeClientStream st = (NamedPipeClientStream)iar.AsyncState;
             try
             {
-                NamedPipeClientStream st = (NamedPipeClientStream)iar.AsyncState;
                 st.EndWrite(iar);
                 st.Flush();
                 byte[] rBuffer = new byte[4096];
@@ -95,16 +98,18 @@ namespace PipesClientTest
 
                 string aaa = Encoding.UTF8.GetString(rBuffer, 0, k);
 
-                //關閉串流
-                st.Close();
-                st.Dispose();
-
                 strRetrun = aaa;
                 waitHandle.Set();
             }
             catch (Exception er)
             {
 
+            }
+            finally
+            {
+                //關閉串流
+                st.Close();
+                st.Dispose();
             }
         }
     }

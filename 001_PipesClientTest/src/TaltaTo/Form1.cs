@@ -385,6 +385,9 @@ namespace TaltaTo
                         ErrorLog("SendMessagesAsync RealTime:query fail");
                     }
                 }
+                // a failed last query leaves the array open after the last item that was added
+                if (!strRealMessage.EndsWith("]"))
+                    strRealMessage = strRealMessage.TrimEnd(',', '\r', '\n') + "\r\n]";
                 try
                 {
                     if (bEnableAzure == true)
@@ -678,7 +681,8 @@ namespace TaltaTo
                 string strRealMessageAll = "[";
 
                 List<string> listmessage = new List<string>();
-                for (int index = 0, iCount = GetJobResultCount(); index < iCount; index++)
+                int iCount = GetJobResultCount();
+                for (int index = 0; index < iCount; index++)
                 {
                     string strOutput = "";
                     string strUpdateTable = "";
@@ -750,7 +754,7 @@ namespace TaltaTo
                 if (nIOTHubErrorCount == 0)
                 {
                     bDoSendJobResult = false;
-                    RemoveAllJobResult();
+                    RemoveAllJobResult(iCount);
                 }
 
                 if (InitState == 0)
@@ -1316,7 +1320,10 @@ namespace TaltaTo
         private void AddJobResult(string strJobID, string strResult, string strExecedDT, string strUpdateTable, string strJobCommand, string strRespond)
         {
             string[] strJobResult = { strExecedDT, strJobID, strResult, strUpdateTable, strJobCommand, strRespond  };
-            _JobResult.Add(strJobResult);
+            lock (_JobResult)
+            {
+                _JobResult.Add(strJobResult);
+            }
         }
 
         private int GetJobResultCount()
@@ -1324,12 +1331,15 @@ namespace TaltaTo
             return _JobResult.Count;
         }
 
-        private void RemoveAllJobResult()
+        // Removes the first iCount results, the ones just sent; those added meanwhile stay.
+        private void RemoveAllJobResult(int iCount)
         {
-            int iCount = GetJobResultCount();
-            for (int index = 0; index < iCount; index++)
+            lock (_JobResult)
             {
-                _JobResult.RemoveAt(0);
+                for (int index = 0; index < iCount; index++)
+                {
+                    _JobResult.RemoveAt(0);
+                }
             }
         }
 
@@ -1657,8 +1667,9 @@ namespace TaltaTo
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ErrorLog(String.Format("ServerPipesMessageHandler: {0}", ex.Message));
             }
             return strResult;
         }
