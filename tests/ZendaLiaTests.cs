@@ -41,9 +41,9 @@ namespace SuiteTests
 
         public void Dispose() { File.Delete(strConfig); }
 
-        internal static MonoProcess StartZendaLia()
+        internal static MonoProcess StartZendaLia(string strDir = null)
         {
-            string strDir = Helpers.TempDir();
+            strDir = strDir ?? Helpers.TempDir();
             foreach (string strExe in new[] { "query.exe", "query_org.exe", "org2.exe" })
                 File.Copy(Path.Combine(Helpers.OutDir, "Osquery", strExe), Path.Combine(strDir, strExe));
             var zendalia = new MonoProcess("ZendaLia/ZendaLia.exe", "", strDir);
@@ -78,6 +78,7 @@ namespace SuiteTests
             {
                 Assert.Equal("ok", SendAlarm("create_alarm_setting", Rule("r1", ">", "200")));
                 Assert.Equal("ok", SendAlarm("create_alarm_setting", Rule("r2", ">", "300")));
+                Assert.Equal("failed", SendAlarm("create_alarm_setting", Rule("r2", ">", "400")));
                 Assert.Equal("2", (string)Config()["count"]);
 
                 Assert.Equal("ok", SendAlarm("update_alarm_setting", Rule("r1", "<", "5")));
@@ -106,10 +107,16 @@ namespace SuiteTests
         [Fact]
         public void MonitoringFiresOnceAndSendsTheAlertToTheEdgeServer()
         {
+            string strDir = Helpers.TempDir(), strTool = Path.Combine(strDir, "query.exe");
             using (var edge = new EdgeRecorder())
-            using (var zendalia = StartZendaLia())
+            using (var zendalia = StartZendaLia(strDir))
             {
+                // while the hardware query gives no data the checks go on, and fire once it answers
+                File.Move(strTool, strTool + ".off");
                 Assert.Equal("ok", SendAlarm("create_alarm_setting", strRule));
+                string strLog = Path.Combine(strDir, "error_log_alarm.txt");
+                Assert.True(Helpers.WaitUntil(() => File.Exists(strLog) && File.ReadAllText(strLog).Contains("query fail"), 20));
+                File.Move(strTool + ".off", strTool);
                 Assert.True(zendalia.WaitFor("SendIOTMessage OK!!!"), zendalia.Output);
                 System.Threading.Thread.Sleep(3000);
 

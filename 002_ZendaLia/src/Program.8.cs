@@ -49,16 +49,15 @@ namespace ZendaLia
             // strIOTMessage must already be valid JSON or the edge gateway gets malformed JSON.
             string strRequest = string.Format("{{\"function\":\"{0}\",\"parameters\":{{\"{1}\":{2}}}}}", "sendiotmessage", "iotmessage", strIOTMessage);
 
+            // Create a channel
+            Channel channel = new Channel("127.0.0.1:9007", ChannelCredentials.Insecure);
             try
             {
-                // Create a channel
-                Channel channel = new Channel("127.0.0.1:9007", ChannelCredentials.Insecure);
                 // Create a client and make calls
                 var client = new GRPCEdgeServer.gRPC.gRPCClient(channel);
                 var reply = client.message2edge(new GRPCEdgeServer.messageRequest { Message = strRequest });
                 // A new channel is opened and shut down for every alert; any failure, including an
                 // unreachable gateway, is only logged and reported as false.
-                channel.ShutdownAsync().Wait();
 
                 dynamic estResp = JsonConvert.DeserializeObject(reply.Message.ToString());
                 string reply_status = estResp.returns.return_status;
@@ -79,6 +78,10 @@ namespace ZendaLia
             {
                 ErrorLog(e.ToString());
             }
+            finally
+            {
+                channel.ShutdownAsync().Wait();
+            }
 
             return bResult;
         }
@@ -94,78 +97,83 @@ namespace ZendaLia
             // cannot cause overlapping Elapsed calls that share the delay counters.
             _TimersTimer.Stop();
 
-            // Ticks before setup finishes in Main are ignored; Main sets this to 1 only after the
-            // alarm data and gRPC server are ready.
-            if (InitState == 1)     // 正常執行階段
+            try
             {
-                if (bReadCPUData)
+                // Ticks before setup finishes in Main are ignored; Main sets this to 1 only after the
+                // alarm data and gRPC server are ready.
+                if (InitState == 1)     // 正常執行階段
                 {
-                    // The counter counts one-second ticks, so with an interval of 60 a read
-                    // happens on the 61st tick after the last one (0..60 inclusive), about once a
-                    // minute.
-                    if (ReadCPUData_DelayCount++ >= ReadCPUData_Interval)
+                    if (bReadCPUData)
                     {
-                        Console.WriteLine("Read ralsabex_hwmonitor_cpu...");
-
-                        dynamic strSQL = null;
-                        string strIOTMessage = "{}";
-
-                        GetRealTimeData("ralsabex_hwmonitor_cpu", ref strSQL);
-
-                        if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_load", strSQL, ref strIOTMessage))
+                        // The counter counts one-second ticks, so with an interval of 60 a read
+                        // happens on the 61st tick after the last one (0..60 inclusive), about once a
+                        // minute.
+                        if (ReadCPUData_DelayCount++ >= ReadCPUData_Interval)
                         {
-                            SendIOTMessage(strIOTMessage);
-                        }
-                        // The same CPU reading is checked against the load rule and the
-                        // temperature rule, so one tick can send two alerts.
-                        if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_temp", strSQL, ref strIOTMessage))
-                        {
-                            SendIOTMessage(strIOTMessage);
-                        }
+                            Console.WriteLine("Read ralsabex_hwmonitor_cpu...");
 
-                        ReadCPUData_DelayCount = 0;
+                            dynamic strSQL = null;
+                            string strIOTMessage = "{}";
+
+                            GetRealTimeData("ralsabex_hwmonitor_cpu", ref strSQL);
+
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_load", strSQL, ref strIOTMessage))
+                            {
+                                SendIOTMessage(strIOTMessage);
+                            }
+                            // The same CPU reading is checked against the load rule and the
+                            // temperature rule, so one tick can send two alerts.
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_temp", strSQL, ref strIOTMessage))
+                            {
+                                SendIOTMessage(strIOTMessage);
+                            }
+
+                            ReadCPUData_DelayCount = 0;
+                        }
                     }
-                }
-                if (bReadRAMData)
-                {
-                    if (ReadRAMData_DelayCount++ >= ReadRAMData_Interval)
+                    if (bReadRAMData)
                     {
-                        Console.WriteLine("Read ralsabex_hwmonitor_ram...");
-
-                        dynamic strSQL = null;
-                        string strIOTMessage = "";
-                        GetRealTimeData("ralsabex_hwmonitor_ram", ref strSQL);
-
-                        if (CheckTriggerCondition("ralsabex_hwmonitor_ram", strSQL, ref strIOTMessage))
+                        if (ReadRAMData_DelayCount++ >= ReadRAMData_Interval)
                         {
-                            SendIOTMessage(strIOTMessage);
-                        }
+                            Console.WriteLine("Read ralsabex_hwmonitor_ram...");
 
-                        ReadRAMData_DelayCount = 0;
+                            dynamic strSQL = null;
+                            string strIOTMessage = "";
+                            GetRealTimeData("ralsabex_hwmonitor_ram", ref strSQL);
+
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_ram", strSQL, ref strIOTMessage))
+                            {
+                                SendIOTMessage(strIOTMessage);
+                            }
+
+                            ReadRAMData_DelayCount = 0;
+                        }
                     }
-                }
-                if (bReadStorageData)
-                {
-                    if (ReadStorageData_DelayCount++ >= ReadStorageData_Interval)
+                    if (bReadStorageData)
                     {
-                        Console.WriteLine("Read ralsabex_hwmonitor_hdd...");
-
-                        dynamic strSQL = null;
-                        string strIOTMessage = "";
-
-                        GetRealTimeData("ralsabex_hwmonitor_hdd", ref strSQL);
-                        if (CheckTriggerCondition("ralsabex_hwmonitor_hdd", strSQL, ref strIOTMessage))
+                        if (ReadStorageData_DelayCount++ >= ReadStorageData_Interval)
                         {
-                            SendIOTMessage(strIOTMessage);
+                            Console.WriteLine("Read ralsabex_hwmonitor_hdd...");
+
+                            dynamic strSQL = null;
+                            string strIOTMessage = "";
+
+                            GetRealTimeData("ralsabex_hwmonitor_hdd", ref strSQL);
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_hdd", strSQL, ref strIOTMessage))
+                            {
+                                SendIOTMessage(strIOTMessage);
+                            }
+                            ReadStorageData_DelayCount = 0;
                         }
-                        ReadStorageData_DelayCount = 0;
                     }
                 }
             }
-
-            // Restarting here restores the one-second tick only after all checks finish, so the
-            // real period is one second plus the time spent in this handler.
-            _TimersTimer.Start();
+            finally
+            {
+                // Restarting here restores the one-second tick only after all checks finish, so the
+                // real period is one second plus the time spent in this handler.
+                _TimersTimer.Start();
+            }
         }
 
 

@@ -38,7 +38,7 @@ namespace ZendaLia
                     }
                     else
                     {
-                        returnMsg = $"{{\"function\":\"{cmd}\",\"returns\":{{\"return_status\":\"ok\"}}}}";
+                        returnMsg = $"{{\"function\":\"{cmd}\",\"returns\":{{\"return_status\":\"failed\"}}}}";
                     }
                     break;
                 case "update_alarm_setting":
