@@ -33,6 +33,17 @@ namespace SuiteTests
             string strOutput = Helpers.Run("DraneZa/DraneZa.exe", "set_time now.txt", strDir);
             Assert.Contains("SetSystemTime " + strTime + " UTC", strOutput);
             Assert.Contains("wrong parameter !!!!!", Helpers.Run("DraneZa/DraneZa.exe", "set_time", strDir));
+
+            // a user that may not change the clock (not root) is told so, with exit code 1
+            var psi = new System.Diagnostics.ProcessStartInfo("setpriv", String.Format("--reuid=65534 --regid=65534 --clear-groups mono \"{0}\" set_time now.txt", Path.Combine(Helpers.OutDir, "DraneZa/DraneZa.exe"))) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = strDir };
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["HOME"] = "/tmp";
+            using (var p = System.Diagnostics.Process.Start(psi))
+            {
+                Assert.Contains("SetSystemTime error 1314 !!!!!", p.StandardOutput.ReadToEnd());
+                p.WaitForExit();
+                Assert.Equal(1, p.ExitCode);
+            }
         }
 
         static int GetOTAPackageInfoIn(string strJson, LanlaZo.Engine engine)
@@ -67,9 +78,16 @@ namespace SuiteTests
             engine.nameList.Add("kept");
             Assert.Equal(0, GetOTAPackageInfoIn(null, engine));
             Assert.Equal(new[] { "kept" }, engine.nameList);
-            // count larger than data: the file's count, with the items that could be read
-            Assert.Equal(3, GetOTAPackageInfoIn("{\"count\":3,\"data\":[{\"name\":\"a\",\"version\":\"1\",\"datetime\":\"d\"}]}", engine));
+            // count larger than data: 0, with the items that could be read
+            Assert.Equal(0, GetOTAPackageInfoIn("{\"count\":3,\"data\":[{\"name\":\"a\",\"version\":\"1\",\"datetime\":\"d\"}]}", engine));
             Assert.Equal(new[] { "a" }, engine.nameList);
+        }
+
+        [Fact]
+        public void RunProcessWaitsForAChildWithMoreOutputThanThePipeHolds()
+        {
+            var comm = new RALSABEXCommon.RALSABEXComm();
+            Assert.True(System.Threading.Tasks.Task.Run(() => comm.RunProcess("seq", "1 100000", Helpers.TempDir(), true, true, true)).Wait(30000));
         }
 
         [Fact]

@@ -22,12 +22,16 @@ namespace RALSABEXCommon
             // UseShellExecute must be false for RedirectStandardOutput and CreateNoWindow to take
             // effect; fileName is then run directly, not opened through file associations.
             p.StartInfo.UseShellExecute = false;
-            // Redirected output is never read here, so a child writing much output while bWait is
-            // true can block on a full pipe and never exit.
+            // Redirected output is read and dropped as it comes, so a child writing much output
+            // never blocks on a full pipe.
             p.StartInfo.RedirectStandardOutput = stdout;
             p.StartInfo.CreateNoWindow = nowin;
             p.StartInfo.WorkingDirectory = workingpath;
             p.Start();
+            if (stdout)
+            {
+                p.BeginOutputReadLine();
+            }
 
             if (bWait)
             {

@@ -173,11 +173,6 @@ namespace LanlaZo
                 {
                     JObject o = JObject.Parse(jsonbuff);
                     int tmp_count = o["count"].Value<int>();
-                    // The count is copied before the lists are touched. If the lists are null
-                    // because Initialize was never called, or an item fails to parse, the method
-                    // still returns the file's count while the lists hold fewer entries, possibly
-                    // none.
-                    count = tmp_count;
                     // All three lists are cleared together so that index i refers to the same
                     // package in each.
                     nameList.Clear();
@@ -195,7 +190,10 @@ namespace LanlaZo
                         versionList.Add(String.Format("{0}", item["version"].Value<String>()));
                         installdateList.Add(String.Format("{0}", item["datetime"].Value<String>()));
                     }
-
+                    // The count is taken only once every item is in the lists; if the lists are
+                    // null because Initialize was never called, or an item is missing or fails to
+                    // parse, the method returns 0.
+                    count = tmp_count;
                 }
                 catch (Exception e)
                 {
@@ -204,7 +202,7 @@ namespace LanlaZo
             }
 
             // Returns 0 when the file is missing or the JSON fails to parse before "count" is
-            // read. The lists are left unchanged in that case.
+            // read (the lists are left unchanged then), or when an item cannot be read.
             return count;
         }       
 

@@ -79,8 +79,12 @@ namespace DraneZa
                 st.wMinute = (short)newtime.Minute;
                 st.wSecond = (short)newtime.Second;
                 // Returns false, without throwing, if the process lacks the right to change the
-                // clock.
-                SetSystemTime(ref st);
+                // clock: that is printed and the exit code is 1.
+                if (!SetSystemTime(ref st))
+                {
+                    Console.WriteLine(string.Format("SetSystemTime error {0} !!!!!", Marshal.GetLastWin32Error()));
+                    Environment.ExitCode = 1;
+                }
                                
             }
  
