@@ -11,7 +11,7 @@ namespace PipesClientTest
 
 
         private string strSend;
-        private string strRetrun;
+        private string strReturn;
         private ManualResetEvent waitHandle;
         public bool Send(string SendStr, string PipeName, int TimeOut=1000)
         {
@@ -46,10 +46,10 @@ namespace PipesClientTest
                 byte[] rBuffer = new byte[4096];
                 int k = st.Read(rBuffer, 0, 4096);
 
-                string aaa = Encoding.UTF8.GetString(rBuffer, 0, k);
+                string strReply = Encoding.UTF8.GetString(rBuffer, 0, k);
 
                 //利用事件回傳回應值
-                PipeMessage(strSend, aaa);
+                PipeMessage(strSend, strReply);
             }
             catch (Exception er)
             {
@@ -65,7 +65,7 @@ namespace PipesClientTest
 
         public string SendAndGet(string SendStr, string PipeName, int TimeOut = 1000)
         {
-            strRetrun = "";
+            strReturn = "";
             NamedPipeClientStream npc = new NamedPipeClientStream(@".", PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
             try
             {
@@ -75,7 +75,7 @@ namespace PipesClientTest
                 byte[] bSend = Encoding.UTF8.GetBytes(SendStr);
 
                 waitHandle = new ManualResetEvent(false);
-                npc.BeginWrite(bSend, 0, bSend.Length, new AsyncCallback(AsyncSend2), npc);
+                npc.BeginWrite(bSend, 0, bSend.Length, new AsyncCallback(AsyncSendAndGet), npc);
                 waitHandle.WaitOne(2000);
 
             }
@@ -83,10 +83,10 @@ namespace PipesClientTest
             {
                 npc.Dispose();
             }
-            return strRetrun;
+            return strReturn;
         }
 
-        private void AsyncSend2(IAsyncResult iar)
+        private void AsyncSendAndGet(IAsyncResult iar)
         {
             NamedPipeClientStream st = (NamedPipeClientStream)iar.AsyncState;
             try
@@ -96,9 +96,9 @@ namespace PipesClientTest
                 byte[] rBuffer = new byte[4096];
                 int k=st.Read(rBuffer, 0, 4096);
 
-                string aaa = Encoding.UTF8.GetString(rBuffer, 0, k);
+                string strReply = Encoding.UTF8.GetString(rBuffer, 0, k);
 
-                strRetrun = aaa;
+                strReturn = strReply;
                 waitHandle.Set();
             }
             catch (Exception er)

@@ -66,10 +66,10 @@ namespace PipesServerTest
               int added = pipeServer.Read(buffer, 0, 4096);
               string sReturn = Encoding.UTF8.GetString(buffer, 0, added);
 
-                string aaa = PipeMessage(sReturn);
+                string strReply = PipeMessage(sReturn);
 
                 //回傳
-                byte[] buffer2 = Encoding.UTF8.GetBytes(aaa ?? "");
+                byte[] buffer2 = Encoding.UTF8.GetBytes(strReply ?? "");
                 pipeServer.Write(buffer2, 0, buffer2.Length);
                 pipeServer.Flush();
                 //等候客戶端讀取完畢
@@ -94,7 +94,6 @@ namespace PipesServerTest
             finally
             {
               pipeServer.Close();
-              pipeServer = null;
             }
         }
 

@@ -31,7 +31,7 @@ namespace TaltaTo
     {
         #region variable
         private string strDeviceId = System.Environment.MachineName;
-        private static bool bLanuchBySystemAccount = false;
+        private static bool bLaunchBySystemAccount = false;
         private int InitState;
         private int defaultTimerInterval = 500;
         private int baseTimerInterval = 1000;
@@ -112,7 +112,7 @@ namespace TaltaTo
         private int nIOTHubErrorCount = 0;
         private int nIOTHubResetCount = 3;
 
-        private Interfaces.IMyControler counter = null;
+        private Interfaces.IMyControler serviceController = null;
 
 
         //Job Queue
@@ -123,7 +123,7 @@ namespace TaltaTo
         private List<object> _IOTMessageList;
         #endregion
 
-        #region fuction
+        #region function
         private static readonly object oErrorLogLock = new object();
         private static void ErrorLog(string strErr)
         {
@@ -131,7 +131,7 @@ namespace TaltaTo
             lock (oErrorLogLock)
             if (bErrorToLogFile)
             {
-                if(bLanuchBySystemAccount == true)
+                if(bLaunchBySystemAccount == true)
                 {
                     string strErrMsg = string.Format("{0:yyyy/MM/dd HH:mm:ss} : {1}\r\n", DateTime.Now, strErr);
                     string logFilePathName = Directory.GetCurrentDirectory() + "\\error_log_sys.txt";
@@ -160,7 +160,7 @@ namespace TaltaTo
             {
                 try
                 {
-                    var obj = JToken.Parse(strInput);
+                    JToken.Parse(strInput);
                     bRet = true;
                 }
                 catch (JsonReaderException jex)
@@ -201,7 +201,7 @@ namespace TaltaTo
             {
                 try
                 {
-                    var psi = new System.Diagnostics.Process
+                    var process = new System.Diagnostics.Process
                     {
                         StartInfo =
                     {
@@ -212,10 +212,10 @@ namespace TaltaTo
                         CreateNoWindow=true
                     }
                     };
-                    psi.Start();
-                    strJsonData = psi.StandardOutput.ReadToEnd();
-                    psi.WaitForExit(shellProcessTimeout);
-                    psi.Close();
+                    process.Start();
+                    strJsonData = process.StandardOutput.ReadToEnd();
+                    process.WaitForExit(shellProcessTimeout);
+                    process.Close();
                 }
                 catch (Exception e)
                 {
@@ -277,9 +277,9 @@ namespace TaltaTo
                     {
                         try
                         {
-                            if (counter.checkBusy() == false)
+                            if (serviceController.checkBusy() == false)
                             {
-                                strQueryOutput = counter.ShellExec(fileQuery, strQueryString);
+                                strQueryOutput = serviceController.ShellExec(fileQuery, strQueryString);
                             }
                         }
                         catch (Exception e)
@@ -293,16 +293,16 @@ namespace TaltaTo
                     {
                         try
                         {
-                            var psi = new System.Diagnostics.Process();
-                            psi.StartInfo.FileName = fileQuery;
-                            psi.StartInfo.Arguments = strQueryString;
-                            psi.StartInfo.UseShellExecute = false;
-                            psi.StartInfo.RedirectStandardOutput = true;
-                            psi.StartInfo.CreateNoWindow = true;
-                            psi.Start();
-                            strQueryOutput = psi.StandardOutput.ReadToEnd();
-                            psi.WaitForExit(shellProcessTimeout);
-                            psi.Close();
+                            var process = new System.Diagnostics.Process();
+                            process.StartInfo.FileName = fileQuery;
+                            process.StartInfo.Arguments = strQueryString;
+                            process.StartInfo.UseShellExecute = false;
+                            process.StartInfo.RedirectStandardOutput = true;
+                            process.StartInfo.CreateNoWindow = true;
+                            process.Start();
+                            strQueryOutput = process.StandardOutput.ReadToEnd();
+                            process.WaitForExit(shellProcessTimeout);
+                            process.Close();
                             
                         }
                         catch (Exception e)
@@ -504,59 +504,44 @@ namespace TaltaTo
 
                     if (String.Compare(strServerMessageParm, "drivers") == 0)
                     {
-                        string[] tempstr0 = { "--json \"select * from drivers\"" };
-                        string[] tempstr0N = { "drivers" };
-                        queryALLStrings = tempstr0;
-                        queryALLStringsTableName = tempstr0N;
+                        queryALLStrings = new string[] { "--json \"select * from drivers\"" };
+                        queryALLStringsTableName = new string[] { "drivers" };
                     }
                     else if (String.Compare(strServerMessageParm, "processes") == 0)
                     {
-                        string[] tempstr0 = { "--json \"select * from processes\"" };
-                        string[] tempstr0N = { "processes" };
-                        queryALLStrings = tempstr0;
-                        queryALLStringsTableName = tempstr0N;
+                        queryALLStrings = new string[] { "--json \"select * from processes\"" };
+                        queryALLStringsTableName = new string[] { "processes" };
                     }
                     else if (String.Compare(strServerMessageParm, "services") == 0)
                     {
-                        string[] tempstr0 = { "--json \"select * from services\"" };
-                        string[] tempstr0N = { "services" };
-                        queryALLStrings = tempstr0;
-                        queryALLStringsTableName = tempstr0N;
+                        queryALLStrings = new string[] { "--json \"select * from services\"" };
+                        queryALLStringsTableName = new string[] { "services" };
                     }
                     else if (String.Compare(strServerMessageParm, "programe") == 0)
                     {
-                        string[] tempstr0 = { "--json \"select * from programe\"" };
-                        string[] tempstr0N = { "programe" };
-                        queryALLStrings = tempstr0;
-                        queryALLStringsTableName = tempstr0N;
+                        queryALLStrings = new string[] { "--json \"select * from programe\"" };
+                        queryALLStringsTableName = new string[] { "programe" };
                     }
                     else if (String.Compare(strServerMessageParm, "patches") == 0)
                     {
-                        string[] tempstr0 = { "--json \"select * from patches\"" };
-                        string[] tempstr0N = { "patches" };
-                        queryALLStrings = tempstr0;
-                        queryALLStringsTableName = tempstr0N;
+                        queryALLStrings = new string[] { "--json \"select * from patches\"" };
+                        queryALLStringsTableName = new string[] { "patches" };
                     }
                     else if (String.Compare(strServerMessageParm, "system_info") == 0)
                     {
-                        string[] tempstr0 = { "--json \"select * from system_info\"" };
-                        string[] tempstr0N = { "system_info" };
-                        queryALLStrings = tempstr0;
-                        queryALLStringsTableName = tempstr0N;
+                        queryALLStrings = new string[] { "--json \"select * from system_info\"" };
+                        queryALLStringsTableName = new string[] { "system_info" };
                     }
                     else if (String.Compare(strServerMessageParm, "os_version") == 0)
                     {
-                        string[] tempstr0 = { "--json \"select * from os_version\"" };
-                        string[] tempstr0N = { "os_version" };
-                        queryALLStrings = tempstr0;
-                        queryALLStringsTableName = tempstr0N;
+                        queryALLStrings = new string[] { "--json \"select * from os_version\"" };
+                        queryALLStringsTableName = new string[] { "os_version" };
                     }
                 }
                 else if (String.Compare(strServerMessageCmd, "osquery") == 0)
                 {
-                    string[] tempstr0 = { strServerMessageParm };
-                    queryALLStrings = tempstr0;
-                    queryALLStringsTableName = tempstr0;
+                    queryALLStrings = new string[] { strServerMessageParm };
+                    queryALLStringsTableName = queryALLStrings;
                 }
 
                 string strQueryAllString = "";
@@ -708,22 +693,18 @@ namespace TaltaTo
 
                 if (listmessage.Count > 0)
                 {
-                    string[] queryALLStringsTmp = { };
-                    string[] queryALLStringsTableNameTmp = { };
-                    queryALLStringsTmp = queryALLStrings;
-                    queryALLStringsTableNameTmp = queryALLStringsTableName;
                     for (int index = 0; index < listmessage.Count;index++)
                     {
                         string osUpdateStr = listmessage[index];
-                        for (int indexT = 0; indexT < queryALLStringsTableNameTmp.Count(); indexT++)
+                        for (int indexT = 0; indexT < queryALLStringsTableName.Count(); indexT++)
                         {
-                            if (String.Compare(osUpdateStr, queryALLStringsTableNameTmp[indexT]) == 0)
+                            if (String.Compare(osUpdateStr, queryALLStringsTableName[indexT]) == 0)
                             {
                                 string strOutput = "";
-                                string strQueryAllString = queryALLStringsTmp[indexT];
-                                if (queryDataFromOSquery(ref queryALLStringsTableNameTmp[indexT], ref strQueryAllString, ref strOutput) == true)
+                                string strQueryAllString = queryALLStrings[indexT];
+                                if (queryDataFromOSquery(ref queryALLStringsTableName[indexT], ref strQueryAllString, ref strOutput) == true)
                                 {
-                                    string strPrefixString = GetMessagePrefixString("inventory", queryALLStringsTableNameTmp[indexT], strMessageVer);
+                                    string strPrefixString = GetMessagePrefixString("inventory", queryALLStringsTableName[indexT], strMessageVer);
                                     strRealMessageAll += (strPrefixString + strOutput + "},\r\n");
                                 }
                             }
@@ -1145,7 +1126,6 @@ namespace TaltaTo
                 string strJSONString = System.Text.Encoding.UTF8.GetString(methodRequest.Data);
                 dynamic jsonDevicesOut = JsonConvert.DeserializeObject(strJSONString);
                 string command_id = jsonDevicesOut.command_id;
-                string command1 = jsonDevicesOut.command;
 
                 string Reply = _pipeClient.SendAndGet(strJSONString, "CalvoTiaPipe", 100);
                 if (Reply.Length > 0)
@@ -1182,13 +1162,13 @@ namespace TaltaTo
             {
                 if (bQueryByService == true)
                 {
-                    if (counter == null)
+                    if (serviceController == null)
                     {
                         ChannelServices.RegisterChannel(new IpcClientChannel(), false);
                         RemotingConfiguration.RegisterWellKnownClientType(typeof(Interfaces.IMyControler), "ipc://RALSABEXServicePort/RALSABEXServiceControl");
-                        counter = (Interfaces.IMyControler)Activator.GetObject(typeof(Interfaces.IMyControler),"ipc://RALSABEXServicePort/RALSABEXServiceControl");
+                        serviceController = (Interfaces.IMyControler)Activator.GetObject(typeof(Interfaces.IMyControler),"ipc://RALSABEXServicePort/RALSABEXServiceControl");
                     }
-                    if (counter.DoFunction("get") == 1)
+                    if (serviceController.DoFunction("get") == 1)
                     {
                         InitState = 4;
                         _TimersTimer.Interval = baseTimerInterval;
@@ -1208,7 +1188,7 @@ namespace TaltaTo
 
         static int RunProcess(string fileName, string arguments)
         {
-            var psi = new System.Diagnostics.Process
+            var process = new System.Diagnostics.Process
             {
                 StartInfo =
                 {
@@ -1219,9 +1199,9 @@ namespace TaltaTo
                     CreateNoWindow=true
                 }
             };
-            psi.Start();
-            psi.WaitForExit();
-            return psi.ExitCode;
+            process.Start();
+            process.WaitForExit();
+            return process.ExitCode;
         }
 
         static Task<int> RunProcessAsync(string fileName, string arguments)
@@ -1776,7 +1756,7 @@ namespace TaltaTo
                 if (String.Compare(strAppName, "RALSABEXUpdater") == 0)
                 {
                     string strMajorP = versionInfo.ProductMajorPart.ToString();
-                    string strMinerP = versionInfo.ProductMinorPart.ToString();
+                    string strMinorP = versionInfo.ProductMinorPart.ToString();
                     string strBuildP = versionInfo.ProductBuildPart.ToString();
                     string strPrivateP = versionInfo.ProductPrivatePart.ToString();
                     if (String.Compare(strPrivateP, "0") == 0)
@@ -1806,13 +1786,13 @@ namespace TaltaTo
 
             if (WindowsIdentity.GetCurrent().Name.IndexOf("SYSTEM") >= 0)
             {
-                bLanuchBySystemAccount = true;
+                bLaunchBySystemAccount = true;
             }
 
             //root is the system account of a Unix machine
             if (WindowsIdentity.GetCurrent().Name.IndexOf("Sys") >= 0 || String.Compare(WindowsIdentity.GetCurrent().Name, "root") == 0)
             {
-                bLanuchBySystemAccount = true;
+                bLaunchBySystemAccount = true;
             }
 
 
@@ -1821,7 +1801,7 @@ namespace TaltaTo
 
             ErrorLog(String.Format("Run by {0} account", WindowsIdentity.GetCurrent().Name));
 
-            if (bLanuchBySystemAccount == false && bAllowRunByUserAccount == false)
+            if (bLaunchBySystemAccount == false && bAllowRunByUserAccount == false)
             {
                 ErrorLog(String.Format("TaltaTo Program Exit, Current not support launch by user account !!!!!!!! PID={0}", System.Diagnostics.Process.GetCurrentProcess().Id));
                 this.Close();
@@ -1966,13 +1946,13 @@ namespace TaltaTo
 
             if (bQueryByService == true)
             {
-                if (counter == null)
+                if (serviceController == null)
                 {
                     ChannelServices.RegisterChannel(new IpcClientChannel(), false);
                     RemotingConfiguration.RegisterWellKnownClientType(typeof(Interfaces.IMyControler), "ipc://RALSABEXServicePort/RALSABEXServiceControl");
-                    counter = (Interfaces.IMyControler)Activator.GetObject(typeof(Interfaces.IMyControler),"ipc://RALSABEXServicePort/RALSABEXServiceControl");
+                    serviceController = (Interfaces.IMyControler)Activator.GetObject(typeof(Interfaces.IMyControler),"ipc://RALSABEXServicePort/RALSABEXServiceControl");
                 }
-                if (counter.DoFunction("get") == 1)
+                if (serviceController.DoFunction("get") == 1)
                 {
                     System.Diagnostics.Process[] allProcs = System.Diagnostics.Process.GetProcessesByName(System.Diagnostics.Process.GetCurrentProcess().ProcessName);
                     if (allProcs.Length > 1)
@@ -1985,9 +1965,9 @@ namespace TaltaTo
                                 {
                                     for (int j = 0; j < 6000; j++)
                                     {
-                                        if (counter.checkBusy() == false)
+                                        if (serviceController.checkBusy() == false)
                                         {
-                                            counter.ShellExec("taskkill", string.Format("/PID {0} /F", allProcs[i].Id));
+                                            serviceController.ShellExec("taskkill", string.Format("/PID {0} /F", allProcs[i].Id));
                                             bResult = true;
                                             break;
                                         }
