@@ -24,24 +24,24 @@ namespace ZendaLia
         /// </summary>
         public static bool ResetAlarmData(dynamic alarm)
         {
-            bool rbResult = false;
+            bool bResult = false;
 
-            string sCmdID = alarm.command_id.ToString();
+            string strCommandID = alarm.command_id.ToString();
             // count is read from the loaded JSON rather than the array length, so it must not
             // exceed the number of entries in data.
-            int iLastData = Convert.ToInt32(AlarmData.count.ToString());
-            for (int i = 0; i < iLastData; i++)
+            int nCount = Convert.ToInt32(AlarmData.count.ToString());
+            for (int i = 0; i < nCount; i++)
             {
-                if (string.Compare(AlarmData.data[i].command_id.ToString(), sCmdID) == 0)
+                if (string.Compare(AlarmData.data[i].command_id.ToString(), strCommandID) == 0)
                 {
                     AlarmData.data[i].parameters.repeat_times = 0;
                     AlarmData.data[i].parameters.triggered = false;
-                    rbResult = true;
+                    bResult = true;
                     break;
                 }
             }
 
-            return (rbResult);
+            return bResult;
         }
 
 
@@ -69,7 +69,7 @@ namespace ZendaLia
 
             }
 
-            return (bResult);
+            return bResult;
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace ZendaLia
 
             }
 
-            return (bResult);
+            return bResult;
         }
 
 

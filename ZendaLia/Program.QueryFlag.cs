@@ -10,7 +10,7 @@ namespace ZendaLia
         /// </summary>
         public static void CheckQueryFlag()
         {
-            int cc = Convert.ToInt32(AlarmData.count.ToString());
+            int nCount = Convert.ToInt32(AlarmData.count.ToString());
             bReadCPUData = false;
             bReadRAMData = false;
             bReadStorageData = false;
@@ -20,12 +20,12 @@ namespace ZendaLia
             ReadCPUData_DelayCount = 0;
             ReadRAMData_DelayCount = 0;
             ReadStorageData_DelayCount = 0;
-            for (int i = 0; i < cc; i++)
+            for (int i = 0; i < nCount; i++)
             {
-                string some = AlarmData.data[i].parameters.alarm_item.ToString(); //alarm_item的第幾項
+                string strAlarmItem = AlarmData.data[i].parameters.alarm_item.ToString(); //alarm_item的第幾項
                 // Matching is by substring and checked in the order CPU, RAM, Storage, so an item
                 // naming several kinds counts only for the first one found.
-                if (some.IndexOf("CPU") >= 0)
+                if (strAlarmItem.IndexOf("CPU") >= 0)
                 { //CPU data Count
                     // Only untriggered items turn fetching on, but any matching item sets the
                     // interval; with several, the last one wins.
@@ -35,7 +35,7 @@ namespace ZendaLia
                     }
                     ReadCPUData_Interval = Convert.ToInt32(AlarmData.data[i].parameters.edge_monitoring_interval.ToString());
                 }
-                else if (some.IndexOf("RAM") >= 0)
+                else if (strAlarmItem.IndexOf("RAM") >= 0)
                 { //RAM data Count
                     if (AlarmData.data[i].parameters.triggered == false)
                     {
@@ -43,7 +43,7 @@ namespace ZendaLia
                     }
                     ReadRAMData_Interval = Convert.ToInt32(AlarmData.data[i].parameters.edge_monitoring_interval.ToString());
                 }
-                else if (some.IndexOf("Storage") >= 0)
+                else if (strAlarmItem.IndexOf("Storage") >= 0)
                 {//Storage data Count
                     if (AlarmData.data[i].parameters.triggered == false)
                     {

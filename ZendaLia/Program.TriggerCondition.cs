@@ -22,35 +22,35 @@ namespace ZendaLia
             // an empty alarm_item, and nMaxValue stays 0.
             if (String.Compare(strTableName, "ralsabex_hwmonitor_cpu_load") == 0)
             {
-                int yIndex3 = 0;
-                while (yIndex3 < Convert.ToInt32((Convert.ToString(tableData.Count))))
+                int nRow = 0;
+                while (nRow < tableData.Count)
                 {
-                    string sID = Convert.ToString(tableData[yIndex3].Identifier);
-                    string sName = Convert.ToString(tableData[yIndex3].Name);
-                    string sValue = Convert.ToString(tableData[yIndex3].Value);
-                    string sUnit = Convert.ToString(tableData[yIndex3].Unit);
+                    string sID = Convert.ToString(tableData[nRow].Identifier);
+                    string sName = Convert.ToString(tableData[nRow].Name);
+                    string sValue = Convert.ToString(tableData[nRow].Value);
+                    string sUnit = Convert.ToString(tableData[nRow].Unit);
                     if ((String.Compare(sID, "/intelcpu/0/load/0") == 0) && (String.Compare(sName, "CPU Total") == 0))
                     {
                         RawLog(String.Format("{0} {1} {2} {3}", sID, sName, sValue, sUnit));
                         // Fractional readings are rounded to the nearest int, with .5 going to
                         // even: 72.5 becomes 72 and 73.5 becomes 74. If several rows match, the
                         // last matching row wins.
-                        nMaxValue = Convert.ToInt32((Convert.ToDouble((sValue))));
+                        nMaxValue = Convert.ToInt32(Convert.ToDouble(sValue));
                         strUnit = sUnit;
                         strIdentifier = "CPU Loading";
                     }
-                    yIndex3++;
+                    nRow++;
                 }
             }
             else if (String.Compare(strTableName, "ralsabex_hwmonitor_cpu_temp") == 0)
             {
-                int yIndex3 = 0;
-                while (yIndex3 < Convert.ToInt32((Convert.ToString(tableData.Count))))
+                int nRow = 0;
+                while (nRow < tableData.Count)
                 {
-                    string sID = Convert.ToString(tableData[yIndex3].Identifier);
-                    string sName = Convert.ToString(tableData[yIndex3].Name);
-                    string sValue = Convert.ToString(tableData[yIndex3].Value);
-                    string sUnit = Convert.ToString(tableData[yIndex3].Unit);
+                    string sID = Convert.ToString(tableData[nRow].Identifier);
+                    string sName = Convert.ToString(tableData[nRow].Name);
+                    string sValue = Convert.ToString(tableData[nRow].Value);
+                    string sUnit = Convert.ToString(tableData[nRow].Unit);
                     // Temperature takes the highest of sensors 0 to 4. With readings 55, 61 and 58
                     // it reports 61. Because the comparison is >= against a start of 0, a negative
                     // reading is never taken, and 0 then stands for all sensors reading below
@@ -61,7 +61,7 @@ namespace ZendaLia
                     {
                         int nNewValue = 0;
                         RawLog(String.Format("{0} {1} {2} {3}", sID, sName, sValue, sUnit));
-                        nNewValue = Convert.ToInt32((Convert.ToDouble((sValue))));
+                        nNewValue = Convert.ToInt32(Convert.ToDouble(sValue));
                         if (nNewValue >= nMaxValue)
                         {
                             nMaxValue = nNewValue;
@@ -69,65 +69,65 @@ namespace ZendaLia
                             strIdentifier = "CPU Temperature";
                         }
                     }
-                    yIndex3++;
+                    nRow++;
                 }
             }
             else if (String.Compare(strTableName, "ralsabex_hwmonitor_ram") == 0)
             {
-                int yIndex3 = 0;
-                while (yIndex3 < Convert.ToInt32((Convert.ToString(tableData.Count))))
+                int nRow = 0;
+                while (nRow < tableData.Count)
                 {
-                    string sID = Convert.ToString(tableData[yIndex3].Identifier);
-                    string sName = Convert.ToString(tableData[yIndex3].Name);
-                    string sValue = Convert.ToString(tableData[yIndex3].Value);
-                    string sUnit = Convert.ToString(tableData[yIndex3].Unit);
+                    string sID = Convert.ToString(tableData[nRow].Identifier);
+                    string sName = Convert.ToString(tableData[nRow].Name);
+                    string sValue = Convert.ToString(tableData[nRow].Value);
+                    string sUnit = Convert.ToString(tableData[nRow].Unit);
                     if (String.Compare(sID, "/ram/load/0") == 0 && String.Compare(sName, "Memory") == 0)
                     {
                         RawLog(String.Format("{0} {1} {2} {3}", sID, sName, sValue, sUnit));
-                        nMaxValue = Convert.ToInt32((Convert.ToDouble((sValue))));
+                        nMaxValue = Convert.ToInt32(Convert.ToDouble(sValue));
                         strUnit = sUnit;
                         strIdentifier = "RAM Loading";
                     }
-                    yIndex3++;
+                    nRow++;
                 }
             }
             else if (String.Compare(strTableName, "ralsabex_hwmonitor_hdd") == 0)
             {
-                int yIndex3 = 0;
-                while (yIndex3 < Convert.ToInt32((Convert.ToString(tableData.Count))))
+                int nRow = 0;
+                while (nRow < tableData.Count)
                 {
-                    string sID = Convert.ToString(tableData[yIndex3].Identifier);
-                    string sName = Convert.ToString(tableData[yIndex3].Name);
-                    string sValue = Convert.ToString(tableData[yIndex3].Value);
-                    string sUnit = Convert.ToString(tableData[yIndex3].Unit);
+                    string sID = Convert.ToString(tableData[nRow].Identifier);
+                    string sName = Convert.ToString(tableData[nRow].Name);
+                    string sValue = Convert.ToString(tableData[nRow].Value);
+                    string sUnit = Convert.ToString(tableData[nRow].Unit);
                     if (String.Compare(sID, "/hdd/0/load/0") == 0 && String.Compare(sName, "Used Space") == 0)
                     {
                         RawLog(String.Format("{0} {1} {2} {3}", sID, sName, sValue, sUnit));
-                        nMaxValue = Convert.ToInt32((Convert.ToDouble((sValue))));
+                        nMaxValue = Convert.ToInt32(Convert.ToDouble(sValue));
                         strUnit = sUnit;
                         strIdentifier = "Storage Usage";
                     }
-                    yIndex3++;
+                    nRow++;
                 }
             }
-            int xIndex = 0;
+            int nIndex = 0;
             // Rules are read from the shared AlarmData and updated in place. The counter and the
             // triggered flag persist between calls.
-            while (xIndex < Convert.ToInt32(Convert.ToString(AlarmData.count)))
+            while (nIndex < Convert.ToInt32(Convert.ToString(AlarmData.count)))
             {
-                string strTableName1 = Convert.ToString(AlarmData.data[xIndex].parameters.alarm_item);
-                string strCommandId = Convert.ToString(AlarmData.data[xIndex].command_id);
-                if (String.Compare(strTableName1, strIdentifier) == 0)
+                string strAlarmItem = Convert.ToString(AlarmData.data[nIndex].parameters.alarm_item);
+                string strCommandId = Convert.ToString(AlarmData.data[nIndex].command_id);
+                if (String.Compare(strAlarmItem, strIdentifier) == 0)
                 {
                     // A rule that has fired stays silent until something else clears triggered, so
                     // each rule fires at most once per trigger.
-                    if (AlarmData.data[xIndex].parameters.triggered == false)
+                    if (AlarmData.data[nIndex].parameters.triggered == false)
                     {
                         // An operator other than >, >=, < or <= never sets the condition, so it
                         // only keeps resetting the counter.
                         bool bCondition = false;
-                        string condition_op = Convert.ToString(AlarmData.data[xIndex].parameters.alarm_operator);
-                        int condition_value = Convert.ToInt32(Convert.ToString(AlarmData.data[xIndex].parameters.condition_value));
+                        string condition_op = Convert.ToString(AlarmData.data[nIndex].parameters.alarm_operator);
+                        int condition_value = Convert.ToInt32(Convert.ToString(AlarmData.data[nIndex].parameters.condition_value));
                         if (String.Compare(condition_op, ">") == 0)
                         {
                             if (nMaxValue > condition_value)
@@ -162,16 +162,16 @@ namespace ZendaLia
                         // break.
                         if (bCondition == true)
                         {
-                            AlarmData.data[xIndex].parameters.repeat_times += 1;
+                            AlarmData.data[nIndex].parameters.repeat_times += 1;
                         }
                         else
                         {
-                            AlarmData.data[xIndex].parameters.repeat_times = 0;
+                            AlarmData.data[nIndex].parameters.repeat_times = 0;
                         }
 
                         if (bCondition == true)
                         {
-                            Console.WriteLine(String.Format("{0} occur {1} : id {2}", strTableName1, AlarmData.data[xIndex].parameters.repeat_times, strCommandId));
+                            Console.WriteLine(String.Format("{0} occur {1} : id {2}", strAlarmItem, AlarmData.data[nIndex].parameters.repeat_times, strCommandId));
                         }
 
                         // Converts the required duration into a number of checks using integer
@@ -179,19 +179,19 @@ namespace ZendaLia
                         // 5, and with 90 and 60 it is 1. A threshold of 0 fires on the first check
                         // where the condition holds. An interval of 0 throws
                         // DivideByZeroException.
-                        int nRepeatThreshold = Convert.ToInt32(Convert.ToInt32(AlarmData.data[xIndex].parameters.alarm_triggered_duration) / Convert.ToInt32(AlarmData.data[xIndex].parameters.edge_monitoring_interval));
-                        if (bCondition == true && Convert.ToInt32((String.Format("{0}", AlarmData.data[xIndex].parameters.repeat_times))) >= nRepeatThreshold)
+                        int nRepeatThreshold = Convert.ToInt32(AlarmData.data[nIndex].parameters.alarm_triggered_duration) / Convert.ToInt32(AlarmData.data[nIndex].parameters.edge_monitoring_interval);
+                        if (bCondition == true && Convert.ToInt32(AlarmData.data[nIndex].parameters.repeat_times) >= nRepeatThreshold)
                         {
-                            AlarmData.data[xIndex].parameters.triggered = true;
+                            AlarmData.data[nIndex].parameters.triggered = true;
                             bTriggered = true;
                             // "#SERIALNUMBER" is kept as literal text in the message. Both the
                             // value and the unit are sent as JSON strings.
                             strIOTMessage = String.Format("{{\"deviceid\":\"#SERIALNUMBER\",\"message\":\"alarm_triggered_job\",\"timestamp\":\"{0}\",\"data\":{{\"command_id\":\"{1}\",\"command_status\":\"triggered\",\"triggered_value\":\"{2}\",\"triggered_unit\":\"{3}\"}}}}",
-                                GetTimeStampString(), AlarmData.data[xIndex].command_id, Convert.ToString(nMaxValue), strUnit);
+                                GetTimeStampString(), AlarmData.data[nIndex].command_id, Convert.ToString(nMaxValue), strUnit);
                         }
                     }
                 }
-                xIndex++;
+                nIndex++;
             }
             // The config file is written only when something fired, so repeat_times changes from
             // calls that don't fire are held in memory only.

@@ -12,14 +12,14 @@ namespace ZendaLia
         public static bool UpdateAlarmData(dynamic alarm)
         {
             bool match = false;
-            string list_id = alarm.command_id.ToString();
+            string strCommandID = alarm.command_id.ToString();
             // The loop bound comes from AlarmData.count, not from the length of data, so the two
             // must agree.
-            int message = Convert.ToInt32(AlarmData.count.ToString());
+            int nCount = Convert.ToInt32(AlarmData.count.ToString());
 
-            for (int i = 0; i < message; i++)
+            for (int i = 0; i < nCount; i++)
             {
-                if (String.Compare(AlarmData.data[i].command_id.ToString(), list_id) == 0)
+                if (String.Compare(AlarmData.data[i].command_id.ToString(), strCommandID) == 0)
                 {
                     // The replacement goes to the end of the list rather than the old position,
                     // and break stops at the first match.

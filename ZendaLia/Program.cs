@@ -38,7 +38,7 @@ namespace ZendaLia
         static int ReadRAMData_DelayCount = 0;
         static int ReadStorageData_DelayCount = 0;
 
-        static bool bLanuchBySystemAccount = false;
+        static bool bLaunchBySystemAccount = false;
         static bool bAllowRunByUserAccount = true;
         static System.Timers.Timer _TimersTimer;
 
@@ -59,8 +59,8 @@ namespace ZendaLia
                 // A new channel is opened and shut down for every alert; any failure, including an
                 // unreachable gateway, is only logged and reported as false.
 
-                dynamic estResp = JsonConvert.DeserializeObject(reply.Message.ToString());
-                string reply_status = estResp.returns.return_status;
+                dynamic replyData = JsonConvert.DeserializeObject(reply.Message);
+                string reply_status = replyData.returns.return_status;
 
                 // Only an exact, case-sensitive "ok" counts as success; a missing returns field
                 // throws and is logged by the catch.
@@ -71,7 +71,7 @@ namespace ZendaLia
                 }
                 else
                 {
-                    ErrorLog(String.Format("GRPCEdgeServer return error {0}!!!", (string)reply_status));
+                    ErrorLog(String.Format("GRPCEdgeServer return error {0}!!!", reply_status));
                 }
             }
             catch (Exception e)
@@ -112,18 +112,18 @@ namespace ZendaLia
                         {
                             Console.WriteLine("Read ralsabex_hwmonitor_cpu...");
 
-                            dynamic strSQL = null;
+                            dynamic tableData = null;
                             string strIOTMessage = "{}";
 
-                            GetRealTimeData("ralsabex_hwmonitor_cpu", ref strSQL);
+                            GetRealTimeData("ralsabex_hwmonitor_cpu", ref tableData);
 
-                            if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_load", strSQL, ref strIOTMessage))
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_load", tableData, ref strIOTMessage))
                             {
                                 SendIOTMessage(strIOTMessage);
                             }
                             // The same CPU reading is checked against the load rule and the
                             // temperature rule, so one tick can send two alerts.
-                            if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_temp", strSQL, ref strIOTMessage))
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_cpu_temp", tableData, ref strIOTMessage))
                             {
                                 SendIOTMessage(strIOTMessage);
                             }
@@ -137,11 +137,11 @@ namespace ZendaLia
                         {
                             Console.WriteLine("Read ralsabex_hwmonitor_ram...");
 
-                            dynamic strSQL = null;
+                            dynamic tableData = null;
                             string strIOTMessage = "";
-                            GetRealTimeData("ralsabex_hwmonitor_ram", ref strSQL);
+                            GetRealTimeData("ralsabex_hwmonitor_ram", ref tableData);
 
-                            if (CheckTriggerCondition("ralsabex_hwmonitor_ram", strSQL, ref strIOTMessage))
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_ram", tableData, ref strIOTMessage))
                             {
                                 SendIOTMessage(strIOTMessage);
                             }
@@ -155,11 +155,11 @@ namespace ZendaLia
                         {
                             Console.WriteLine("Read ralsabex_hwmonitor_hdd...");
 
-                            dynamic strSQL = null;
+                            dynamic tableData = null;
                             string strIOTMessage = "";
 
-                            GetRealTimeData("ralsabex_hwmonitor_hdd", ref strSQL);
-                            if (CheckTriggerCondition("ralsabex_hwmonitor_hdd", strSQL, ref strIOTMessage))
+                            GetRealTimeData("ralsabex_hwmonitor_hdd", ref tableData);
+                            if (CheckTriggerCondition("ralsabex_hwmonitor_hdd", tableData, ref strIOTMessage))
                             {
                                 SendIOTMessage(strIOTMessage);
                             }
@@ -185,16 +185,16 @@ namespace ZendaLia
             // bAllowRunByUserAccount true, user accounts are accepted anyway.
             if (WindowsIdentity.GetCurrent().Name.IndexOf("SYSTEM") >= 0)
             {
-                bLanuchBySystemAccount = true;
+                bLaunchBySystemAccount = true;
             }
             if (WindowsIdentity.GetCurrent().Name.IndexOf("Sys") >= 0)
             {
-                bLanuchBySystemAccount = true;
+                bLaunchBySystemAccount = true;
             }
 
             ErrorLog(String.Format("Run by {0} account", WindowsIdentity.GetCurrent().Name));
 
-            if ((bLanuchBySystemAccount == false) &&
+            if ((bLaunchBySystemAccount == false) &&
                 (bAllowRunByUserAccount == false))
             {
                 ErrorLog(String.Format("CaldeLin Program Exit, Current not support launch by user account !!!!!!!! PID={0}", Process.GetCurrentProcess().Id));
@@ -217,7 +217,7 @@ namespace ZendaLia
             DumpAlarmData();
             CheckQueryFlag();
 
-            Initize_GRPCServer();
+            Initialize_GRPCServer();
 
             InitState = 1;
 
@@ -231,7 +231,7 @@ namespace ZendaLia
             waitHandle.WaitOne();
         }
 
-        private static void Initize_GRPCServer()
+        private static void Initialize_GRPCServer()
         {
             Grpc.Core.Server server = new Server();
             server.Services.Add(GRPCAlarmServer.gRPC.BindService(new gRPCImpl()));

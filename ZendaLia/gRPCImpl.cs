@@ -23,10 +23,10 @@ namespace ZendaLia
                 case "create_alarm_setting":
                     System.Console.WriteLine("create_alarm_setting");
                     Program.ErrorLog("create_alarm_setting");
-                    var p = obj.parameters.alarm_command;
+                    var alarmCreate = obj.parameters.alarm_command;
                     // The result is tested as a bool at runtime, so AddAlarmData must return
                     // something convertible to bool.
-                    var status = Program.AddAlarmData(p);
+                    var status = Program.AddAlarmData(alarmCreate);
                     if (status)
                     {
                         // The config is saved and monitoring refreshed only when the add reports
@@ -44,8 +44,8 @@ namespace ZendaLia
                 case "update_alarm_setting":
                     System.Console.WriteLine("update_alarm_setting");
                     Program.ErrorLog("update_alarm_setting");
-                    var plist = obj.parameters.alarm_command;
-                    Program.UpdateAlarmData(plist);
+                    var alarmUpdate = obj.parameters.alarm_command;
+                    Program.UpdateAlarmData(alarmUpdate);
                     Program.WriteAlarmConfigFile();
                     Program.CheckQueryFlag();
                     Program.DumpAlarmData();
@@ -54,8 +54,8 @@ namespace ZendaLia
                 case "delete_alarm_setting":
                     System.Console.WriteLine("delete_alarm_setting");
                     Program.ErrorLog("delete_alarm_setting");
-                    var pdelete = obj.parameters.alarm_command;
-                    Program.DeleteAlarmData(pdelete);
+                    var alarmDelete = obj.parameters.alarm_command;
+                    Program.DeleteAlarmData(alarmDelete);
                     Program.WriteAlarmConfigFile();
                     Program.CheckQueryFlag();
                     Program.DumpAlarmData();
@@ -66,8 +66,8 @@ namespace ZendaLia
                 case "reset_alarm_setting":
                     System.Console.WriteLine("reset_alarm_setting");
                     Program.ErrorLog("reset_alarm_setting");
-                    var AlarmDataList = obj.parameters.alarm_command;
-                    Program.ResetAlarmData(AlarmDataList);
+                    var alarmReset = obj.parameters.alarm_command;
+                    Program.ResetAlarmData(alarmReset);
                     Program.WriteAlarmConfigFile();
                     Program.CheckQueryFlag();
                     returnMsg = $"{{\"function\":\"{cmd}\",\"returns\":{{\"return_status\":\"ok\"}}}}";
