@@ -6,7 +6,7 @@ namespace RALSABEXCommon
 {
     public class RALSABEXComm
     {
-        bool bLanuchBySystemAccount = false;
+        bool bLaunchBySystemAccount = false;
         bool bErrorToLogFile = true;
         public string TestEcho()
         {
@@ -47,7 +47,7 @@ namespace RALSABEXCommon
             if (bErrorToLogFile == true)
             {
 
-                if (bLanuchBySystemAccount == true)
+                if (bLaunchBySystemAccount == true)
                 {
                     string strError = String.Format("{0:yyyy/MM/dd HH:mm:ss} : {1}\r\n", DateTime.Now, strErr);
 
