@@ -164,7 +164,7 @@ namespace SuiteTests
                     string strMain = Path.Combine(Helpers.TempDir(), "listener.cs");
                     File.WriteAllText(strMain, "class Listener { static void Main(string[] args) { var server = new PipesServerTest.PipeServer(); server.PipeMessage += (m) => { System.Console.WriteLine(m.Replace(\"\\n\", \" \")); return \"ok\"; }; server.Listen(args[0]); System.Console.WriteLine(\"listening\"); System.Threading.Thread.Sleep(-1); } }");
                     var options = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Windows.Forms.dll" }, Path.Combine(Path.GetDirectoryName(strMain), "listener.exe")) { GenerateExecutable = true };
-                    var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromFile(options, strMain, Path.Combine(strRoot, "PipesServerTest/PipeServer.cs"), Path.Combine(strRoot, "004_CalvoTia/src/PipesServerTest/Form1.cs"));
+                    var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromFile(options, strMain, Path.Combine(strRoot, "PipesServerTest/PipeServer.cs"), Path.Combine(strRoot, "PipesServerTest/DelegateMessageServer.cs"));
                     Xunit.Assert.False(results.Errors.HasErrors);
                     strExe = options.OutputAssembly;
                 }
