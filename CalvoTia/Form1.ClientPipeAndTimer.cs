@@ -61,7 +61,7 @@ namespace CalvoTia
         {
             // Registration runs only while the proxy is null, so the IPC channel is not registered
             // twice on repeated calls.
-            if (RALSABEXServicecounter == null)
+            if (RALSABEXServiceController == null)
             {
                 try
                 {
@@ -70,15 +70,15 @@ namespace CalvoTia
                         typeof(Interfaces.IMyControler),
                         "ipc://RALSABEXServicePort/RALSABEXServiceControl");
 
-                    RALSABEXServicecounter =
+                    RALSABEXServiceController =
                     (Interfaces.IMyControler)Activator.GetObject(
                                    typeof(Interfaces.IMyControler),
                                    "ipc://RALSABEXServicePort/RALSABEXServiceControl");
 
                     // The proxy is created without contacting the service; this first remote call
                     // is where an unreachable service throws.
-                    string serversion = RALSABEXServicecounter.GetData("version");
-                    ErrorLog(string.Format("RALSABEXServiceIPC version = {0}", serversion));
+                    string strServiceVersion = RALSABEXServiceController.GetData("version");
+                    ErrorLog(string.Format("RALSABEXServiceIPC version = {0}", strServiceVersion));
                     bRALSABEXServiceIPCOK = true;
                 }
                 catch (Exception ex)

@@ -37,15 +37,15 @@ namespace CalvoTia
                     // update. File.Delete does nothing if the file is absent.
                     File.Delete(strGetExeInfoFilePath);
 
-                    string strRtnReplyToDataIV = "";
+                    string strReply = "";
                     string strRequestToolUpdateInfo = String.Format("{{\"utilities_file\":\"{0}\",\"utilities_argument\":\"{1}\"}}", strToolExeFilePath, strExeArgumentsSetInfo);
                     string strRequestToolGetInfo = String.Format("{{\"utilities_file\":\"{0}\",\"utilities_argument\":\"{1}\"}}", strToolExeFilePath, strExeArgumentsGetInfo);
                     string strRequestPeripheryMessage1 = String.Format("{{\"function\":\"run_process_file\",\"parameters\":{0}}}", strRequestToolUpdateInfo);
                     string strRequestPeripheryMessage2 = String.Format("{{\"function\":\"run_process_file\",\"parameters\":{0}}}", strRequestToolGetInfo);
                     // Write first, then read back into the file. Both replies are ignored, and
                     // success is decided only by the file's contents.
-                    CallGRPCServer("GRPCPeripheryServer", strRequestPeripheryMessage1, ref strRtnReplyToDataIV);
-                    CallGRPCServer("GRPCPeripheryServer", strRequestPeripheryMessage2, ref strRtnReplyToDataIV);
+                    CallGRPCServer("GRPCPeripheryServer", strRequestPeripheryMessage1, ref strReply);
+                    CallGRPCServer("GRPCPeripheryServer", strRequestPeripheryMessage2, ref strReply);
 
                     if (File.Exists(strGetExeInfoFilePath))
                     {
@@ -118,7 +118,7 @@ namespace CalvoTia
 
                     // A reply without a returns object throws during dynamic binding, and the
                     // catch below logs it as a failure.
-                    dynamic jsondata = Newtonsoft.Json.JsonConvert.DeserializeObject(reply.Message.ToString());
+                    dynamic jsondata = Newtonsoft.Json.JsonConvert.DeserializeObject(reply.Message);
 
                     if (string.Compare((string)jsondata.returns.return_status, "ok") == 0)
                     {
@@ -146,7 +146,7 @@ namespace CalvoTia
                     GRPCAlarmServer.gRPC.gRPCClient client = new GRPCAlarmServer.gRPC.gRPCClient(channel);
                     GRPCAlarmServer.messageReply reply = client.message2alarm(new GRPCAlarmServer.messageRequest() { Message = strData });
 
-                    dynamic jsondata = Newtonsoft.Json.JsonConvert.DeserializeObject(reply.Message.ToString());
+                    dynamic jsondata = Newtonsoft.Json.JsonConvert.DeserializeObject(reply.Message);
 
                     if (string.Compare((string)jsondata.returns.return_status, "ok") == 0)
                     {

@@ -138,20 +138,20 @@ namespace CalvoTia
                         
                         //======================= querry ap info ===============================================
                         
-                        string strMessage1 = string.Format("{{command_id:'abc12345',command:'get-apinfo',parameters:{{}}}}");
+                        string strApInfoMessage = string.Format("{{command_id:'abc12345',command:'get-apinfo',parameters:{{}}}}");
                         // This is the same 100 timeout as the status query. An empty reply is
                         // treated as "no pairing service".
-                        string strResponse1 = _pipeClient.SendAndGet(strMessage1, "CaldeLinPipe", 100);
-                        if ( strResponse1.Length > 0 )
+                        string strApInfoResponse = _pipeClient.SendAndGet(strApInfoMessage, "CaldeLinPipe", 100);
+                        if ( strApInfoResponse.Length > 0 )
                         {
                             // The reply is read through dynamic members. A reply missing result or
                             // paringConfig throws a runtime binder exception, and the outer catch
                             // takes it.
-                            dynamic DynamicJson1 = JsonConvert.DeserializeObject(strResponse1);
-                            this.strParingStatus = DynamicJson1.result.paringStatus;
-                            this.strParingSSID = DynamicJson1.result.paringConfig.ssid;
-                            this.strParingKey = DynamicJson1.result.paringConfig.key;
-                            this.strParingAutoParing = DynamicJson1.result.paringConfig.autoParing;
+                            dynamic apInfo = JsonConvert.DeserializeObject(strApInfoResponse);
+                            this.strParingStatus = apInfo.result.paringStatus;
+                            this.strParingSSID = apInfo.result.paringConfig.ssid;
+                            this.strParingKey = apInfo.result.paringConfig.key;
+                            this.strParingAutoParing = apInfo.result.paringConfig.autoParing;
 
                             // The pairing button is marked active only for the exact,
                             // case-sensitive status "Connected".
@@ -308,7 +308,7 @@ namespace CalvoTia
         {
             if ( bErrorToLogFile )
             {
-                if ( bLanuchBySystemAccount )
+                if ( bLaunchBySystemAccount )
                 {
                     string stringOutput = string.Format("{0:yyyy/MM/dd HH:mm:ss} : {1}\r\n", DateTime.Now, strErr);
 

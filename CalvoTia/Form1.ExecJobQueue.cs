@@ -185,8 +185,8 @@ namespace CalvoTia
                     string strFrpcFilePath = Directory.GetCurrentDirectory() + @"\fecpos_frp\frpc.ini";
                     if (System.IO.File.Exists(strOriFrpcFilePath))
                     {
-                        String desText = System.IO.File.ReadAllText(strOriFrpcFilePath).Replace("8900", strPort).Replace("vnc", strSerial);
-                        System.IO.File.WriteAllText(strFrpcFilePath, desText);
+                        String strFrpcConfig = System.IO.File.ReadAllText(strOriFrpcFilePath).Replace("8900", strPort).Replace("vnc", strSerial);
+                        System.IO.File.WriteAllText(strFrpcFilePath, strFrpcConfig);
                     }
                     RunProcess(Directory.GetCurrentDirectory() + @"\fecpos_frp\callfrpc.bat", "");
                     SendJobResult(strCommandID, strCommand, "completed", String.Format("{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.ToUniversalTime()), "", String.Format("{{\"error_message\":\"\"}}"));
@@ -288,7 +288,7 @@ namespace CalvoTia
             else if (string.Compare(strCommand, "plugin_deploy") == 0)
             {
                 string strCommandID = job.command_id; // for report job result 
-                string strOldAPName = job.parameters.plugin_package_windows_name;
+                string strPluginWindowsName = job.parameters.plugin_package_windows_name;
                 string strLink = job.parameters.plugin_link;
                 string strMD5 = job.parameters.file_md5;
                 string strEncode = "base64";
@@ -300,7 +300,7 @@ namespace CalvoTia
                 strAppInstallExecParamEncode = strAppInstallExecParamEncode.Replace(@"\", @"\\");
                 strAppInstallExecParamEncode = strAppInstallExecParamEncode.Replace("\"", "\\\"");
                 string strDownloaderParam = String.Format("APInstall \"{0}\" \"{1}\" \"{2}\" {3} {4} {5} {6} \"{7}\"",
-                                              strOldAPName, strLink, destination_path, strMD5, "none", strEncode,
+                                              strPluginWindowsName, strLink, destination_path, strMD5, "none", strEncode,
                                               strAppFileType, strAppInstallExecParamEncode);
                 ErrorLog(strDownloaderParam);
                 strCurrSubscriptionID = strCommandID;
@@ -308,19 +308,18 @@ namespace CalvoTia
                 ErrorLog(String.Format("return = {0}", ret));
                 if (ret == 0)
                 {
-                    string strTargetPluginAPName = strOldAPName;
-                    string strComputedUUID = "";
-                    string strPort = "";
-                    string strPluginPort = "";
-                    if (GetPluginData(strTargetPluginAPName, ref strComputedUUID, ref strPort, ref strPluginPort) == false)
+                    string strSubscriptionID = "";
+                    string strListenPort = "";
+                    string strHeartbeatInterval = "";
+                    if (GetPluginData(strPluginWindowsName, ref strSubscriptionID, ref strListenPort, ref strHeartbeatInterval) == false)
                     {
-                        strComputedUUID = strCommandID;
+                        strSubscriptionID = strCommandID;
                         int intPort = FindAvailablePort(49152, 65535);
-                        strPort = Convert.ToString(intPort);
-                        strPluginPort = "5000";
+                        strListenPort = Convert.ToString(intPort);
+                        strHeartbeatInterval = "5000";
                         listAllocatePorts.Add(intPort);
 
-                        AddPluginData(strTargetPluginAPName, strComputedUUID, strPort, strPluginPort, GetTimeStamp());
+                        AddPluginData(strPluginWindowsName, strSubscriptionID, strListenPort, strHeartbeatInterval, GetTimeStamp());
                         WritePluginConfigFile();
                     }
 
@@ -337,16 +336,16 @@ namespace CalvoTia
             else if ((string.Compare(strCommand, "plugin_remove") == 0))
             {
                 string strCommandID = job.command_id; // for report job result 
-                string strOldAPName = job.parameters.plugin_package_windows_name;
+                string strPluginWindowsName = job.parameters.plugin_package_windows_name;
                 string strAppUninstallExecParam = job.parameters.uninstall_cmd;
                 string strDownloaderPath = Directory.GetCurrentDirectory() + @"\RALSABEXDownloader\RALSABEXDownloader.exe";
-                string strDownloaderParam = String.Format("APRemove \"{0}\" \"{1}\"", strOldAPName, strAppUninstallExecParam);
+                string strDownloaderParam = String.Format("APRemove \"{0}\" \"{1}\"", strPluginWindowsName, strAppUninstallExecParam);
                 ErrorLog(strDownloaderParam);
                 int ret = await RunProcessAsync(strDownloaderPath, strDownloaderParam);
                 ErrorLog(String.Format("return = {0}", ret));
                 if (ret == 0)
                 {
-                    if (DeletePluginData(strOldAPName))
+                    if (DeletePluginData(strPluginWindowsName))
                     {
                         WritePluginConfigFile();
                     }
@@ -398,17 +397,16 @@ namespace CalvoTia
                 Grpc.Core.Channel pluginChannel = null;
                 try
                 {
-                    string strTargetAPName = strPluginWindowsName;
                     string strInputData = String.Format("{{\"function\":\"plugin_command\",\"parameters\":{{\"command\":{0}}}}}", strData);
-                    string strComputedUUID = "";
-                    string strPort = "";
-                    string strPluginPort = "";
-                    if (GetPluginData(strTargetAPName, ref strComputedUUID, ref strPort, ref strPluginPort))
+                    string strSubscriptionID = "";
+                    string strListenPort = "";
+                    string strHeartbeatInterval = "";
+                    if (GetPluginData(strPluginWindowsName, ref strSubscriptionID, ref strListenPort, ref strHeartbeatInterval))
                     {
-                        pluginChannel = new Grpc.Core.Channel(String.Format("127.0.0.1:{0}", strPort), Grpc.Core.ChannelCredentials.Insecure);
+                        pluginChannel = new Grpc.Core.Channel(String.Format("127.0.0.1:{0}", strListenPort), Grpc.Core.ChannelCredentials.Insecure);
                         var pluginClient = new GRPCPluginServer.gRPC.gRPCClient(pluginChannel);
                         var pluginResults = pluginClient.message2plugin(new GRPCPluginServer.messageRequest { Message = strInputData });
-                        dynamic jResult = JsonConvert.DeserializeObject(pluginResults.Message.ToString());
+                        dynamic jResult = JsonConvert.DeserializeObject(pluginResults.Message);
                         if (string.Compare((string)jResult.returns.return_status, "ok") == 0)
                         {
                             dynamic objReturns = jResult.returns.responed;
@@ -446,13 +444,13 @@ namespace CalvoTia
                 int intSendRData = -1;
                 string strRData = "";
                 string strData = JsonConvert.SerializeObject(job);
-                Grpc.Core.Channel pluginChannel = new Grpc.Core.Channel("127.0.0.1:9008", Grpc.Core.ChannelCredentials.Insecure);
+                Grpc.Core.Channel alarmChannel = new Grpc.Core.Channel("127.0.0.1:9008", Grpc.Core.ChannelCredentials.Insecure);
                 try
                 {
                     string strInputData = String.Format("{{\"function\":\"{0}\",\"parameters\":{{\"alarm_command\":{1}}}}}", strCommand, strData);
-                    var pluginClient = new GRPCAlarmServer.gRPC.gRPCClient(pluginChannel);
-                    var pluginResults = pluginClient.message2alarm(new GRPCAlarmServer.messageRequest { Message = strInputData });
-                    dynamic jResult = JsonConvert.DeserializeObject(pluginResults.Message.ToString());
+                    var alarmClient = new GRPCAlarmServer.gRPC.gRPCClient(alarmChannel);
+                    var alarmResults = alarmClient.message2alarm(new GRPCAlarmServer.messageRequest { Message = strInputData });
+                    dynamic jResult = JsonConvert.DeserializeObject(alarmResults.Message);
                     if (string.Compare((string)jResult.returns.return_status, "ok") == 0)
                     {
                         dynamic objReturns = jResult.returns.responed;
@@ -466,7 +464,7 @@ namespace CalvoTia
                 }
                 finally
                 {
-                    pluginChannel.ShutdownAsync().Wait();
+                    alarmChannel.ShutdownAsync().Wait();
                 }
                 if (intSendRData == 0)
                 {
@@ -489,13 +487,13 @@ namespace CalvoTia
                      (string.Compare(strCommand, "update_peripheral_firmware") == 0))
             {
                 string strData = JsonConvert.SerializeObject(job);
-                Grpc.Core.Channel pluginChannel = new Grpc.Core.Channel("127.0.0.1:9009", Grpc.Core.ChannelCredentials.Insecure);
+                Grpc.Core.Channel peripheryChannel = new Grpc.Core.Channel("127.0.0.1:9009", Grpc.Core.ChannelCredentials.Insecure);
                 try
                 {
                     string strInputData = String.Format("{{\"function\":\"{0}\",\"parameters\":{{\"periphery_command\":{1}}}}}", strCommand, strData);
-                    var pluginClient = new GRPCPeripheryServer.gRPC.gRPCClient(pluginChannel);
-                    var pluginResults = pluginClient.message2periphery(new GRPCPeripheryServer.messageRequest { Message = strInputData });
-                    dynamic jResult = JsonConvert.DeserializeObject(pluginResults.Message.ToString());
+                    var peripheryClient = new GRPCPeripheryServer.gRPC.gRPCClient(peripheryChannel);
+                    var peripheryResults = peripheryClient.message2periphery(new GRPCPeripheryServer.messageRequest { Message = strInputData });
+                    dynamic jResult = JsonConvert.DeserializeObject(peripheryResults.Message);
                     string strReturnStatus = jResult.returns.return_status;
                 }
                 catch (Exception)
@@ -504,7 +502,7 @@ namespace CalvoTia
                 }
                 finally
                 {
-                    pluginChannel.ShutdownAsync().Wait();
+                    peripheryChannel.ShutdownAsync().Wait();
                 }
             }
             else

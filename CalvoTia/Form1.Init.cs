@@ -38,12 +38,12 @@ namespace CalvoTia
 
             if (System.Security.Principal.WindowsIdentity.GetCurrent().Name.IndexOf("SYSTEM") >= 0)
             {
-                bLanuchBySystemAccount = true;
+                bLaunchBySystemAccount = true;
             }
 
             if (IsAdministrator())
             {
-                bLanuchBySystemAccount = true;
+                bLaunchBySystemAccount = true;
             }
 
             ErrorLog(string.Format("CalvoTia Program Start PID={0}.....", Process.GetCurrentProcess().Id));
@@ -72,14 +72,14 @@ namespace CalvoTia
 
             if (GetRALSABEXConfigFile())
             {
-                ErrorLog(string.Format("Get config data", new object[] { }));
+                ErrorLog("Get config data");
 
                 bGotConfigFile = true;
             }
 
             if (GetPluginConfigFile())
             {
-                ErrorLog(string.Format("Get plugin config data", new object[] { }));
+                ErrorLog("Get plugin config data");
             }
             else
             {
@@ -89,7 +89,7 @@ namespace CalvoTia
 
             //
             // UI
-            Initize_UI();
+            Initialize_UI();
 
             nTableIndex = 0;
 
@@ -102,7 +102,7 @@ namespace CalvoTia
             VH_GetAutoUseState(ref strVHAutoUseState);
 
             //server thread
-            Initize_GRPCServer();
+            Initialize_GRPCServer();
 
             //
             //Run RALSABEXPeriphery for get info
@@ -156,30 +156,30 @@ namespace CalvoTia
             var channel = new Channel("127.0.0.1:9009", ChannelCredentials.Insecure);
             try
             {
-                string strMssage;
+                string strMessage;
 
                 if (bGetInfo)
                 {
-                    strMssage = string.Format(@"{{""function"":""start_check_update"",""parameters"":{{getinfo:true}}}}", new object[] { });
+                    strMessage = @"{""function"":""start_check_update"",""parameters"":{getinfo:true}}";
                 }
                 else
                 {
-                    strMssage = string.Format(@"{{""function"":""start_check_update"",""parameters"":{{getinfo:false}}}}", new object[] { });
+                    strMessage = @"{""function"":""start_check_update"",""parameters"":{getinfo:false}}";
                 }
 
 
                 var client = new GRPCPeripheryServer.gRPC.gRPCClient(channel);
-                var reply = client.message2periphery(new GRPCPeripheryServer.messageRequest { Message = strMssage });
+                var reply = client.message2periphery(new GRPCPeripheryServer.messageRequest { Message = strMessage });
 
-                dynamic json_return = JsonConvert.DeserializeObject(reply.Message.ToString());
+                dynamic json_return = JsonConvert.DeserializeObject(reply.Message);
 
                 if (String.Compare((string)json_return.returns.return_status, "ok") == 0)
                 {
-                    ErrorLog(string.Format("Trigger RALSABEXPeriphery....OK", new object[] { }));
+                    ErrorLog("Trigger RALSABEXPeriphery....OK");
                 }
                 else
                 {
-                    ErrorLog(string.Format("Trigger RALSABEXPeriphery....Error", new object[] { }));
+                    ErrorLog("Trigger RALSABEXPeriphery....Error");
                 }
             }
             catch (Exception ex)
@@ -192,7 +192,7 @@ namespace CalvoTia
             }
 
         }
-        void Initize_GRPCServer()
+        void Initialize_GRPCServer()
         {
 
             Grpc.Core.Server server = new Grpc.Core.Server();
@@ -202,16 +202,16 @@ namespace CalvoTia
             
         }
 
-        void Initize_UI()
+        void Initialize_UI()
         {
-            var task_height = Screen.PrimaryScreen.Bounds.Bottom - Screen.PrimaryScreen.WorkingArea.Bottom;
+            var nTaskbarHeight = Screen.PrimaryScreen.Bounds.Bottom - Screen.PrimaryScreen.WorkingArea.Bottom;
 
             //
             // Form1
             //
             this.Width = 703;
             this.Height = 512;
-            this.Top = SystemInformation.PrimaryMonitorSize.Height - this.Height - task_height;
+            this.Top = SystemInformation.PrimaryMonitorSize.Height - this.Height - nTaskbarHeight;
             this.Left = SystemInformation.PrimaryMonitorSize.Width - this.Width;
 
             //
@@ -399,7 +399,7 @@ namespace CalvoTia
                         {
                             int nStart = line.IndexOf("--> ");
                             int nEnd = line.IndexOf(" (localhost") - nStart - 4;
-                            string device = line.Substring(line.IndexOf("--> ") + 4, nEnd);
+                            string device = line.Substring(nStart + 4, nEnd);
 
                             if (line.IndexOf("*--> ") > 0)
                             {
@@ -430,9 +430,9 @@ namespace CalvoTia
 
                 if (strInfo.Length > 0)
                 {
-                    string strState_Server = string.Format("autoUse=\"server\"", new object[] { });
-                    string strState_NotSet = string.Format("autoUse=\"not-set\"", new object[] { });
-                    string strState_All = string.Format("autoUse=\"all\"", new object[] { });
+                    string strState_Server = "autoUse=\"server\"";
+                    string strState_NotSet = "autoUse=\"not-set\"";
+                    string strState_All = "autoUse=\"all\"";
 
                     if (strInfo.IndexOf(strState_Server) > 0)
                     {

@@ -24,10 +24,9 @@ namespace CalvoTia
         private bool CheckDoJobQueue()
         {
             bool ret = false;
-            string countObj = JobData.count.ToString();
-            int resCount = Convert.ToInt32(countObj);
+            int nCount = Convert.ToInt32(JobData.count.ToString());
 
-            for (int i = 0; i < resCount; i++)
+            for (int i = 0; i < nCount; i++)
             {
                 string schedule_time = JobData.data[i].parameters.schedule_time;
 
@@ -40,9 +39,9 @@ namespace CalvoTia
                 }
                 // A schedule text that is not a date is never due; parsed in local time to match
                 // DateTime.Now.
-                DateTime AC_time;
+                DateTime dtSchedule;
                 // A job whose time is exactly now counts as due.
-                if (DateTime.TryParse(schedule_time, out AC_time) && (DateTime.Now - AC_time).TotalSeconds >= 0)
+                if (DateTime.TryParse(schedule_time, out dtSchedule) && (DateTime.Now - dtSchedule).TotalSeconds >= 0)
                 {
                     currJob = JobData.data[i];
                     ret = true;
@@ -58,12 +57,12 @@ namespace CalvoTia
 
             // Matches non-empty text between brackets that holds no bracket itself; "a [x [y] z]"
             // yields "y".
-            var testRegex1 = "\\[([^\\[\\]]+)\\]";
-            MatchCollection matchResult1 = Regex.Matches(strErrorMessage, testRegex1);
+            string strPattern = "\\[([^\\[\\]]+)\\]";
+            MatchCollection matches = Regex.Matches(strErrorMessage, strPattern);
             // Each match overwrites the last, so the final bracketed text wins; "" when none.
-            foreach (var item1 in matchResult1)
+            foreach (Match match in matches)
             {
-                ret = ((Match)item1).Groups[1].Value;
+                ret = match.Groups[1].Value;
             }
 
             return ret;

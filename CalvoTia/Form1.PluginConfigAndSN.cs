@@ -170,7 +170,7 @@ namespace CalvoTia
             for (int i = 0; i < Convert.ToInt32(SNConfigData.count.ToString()); i++)
             {
                 // The comparison is ordinal-sensitive to case, so the SN must match exactly.
-                if (String.Compare((string)SNConfigData.data[i].SN.ToString(), strSN) == 0)
+                if (String.Compare(SNConfigData.data[i].SN.ToString(), strSN) == 0)
                 {
                     retVal = true;
                     strTool = SNConfigData.data[i].Tool.ToString();

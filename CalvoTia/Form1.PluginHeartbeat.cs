@@ -23,7 +23,7 @@ namespace CalvoTia
         private void _PluginHeartBeatTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (bTimerEntryDebugMessage == true)
-                Log(datamemberenum.INFO, "Form1", "_PluginHeartBeatTimer_Elapsed", 0, "entry");
+                Log(LogLevel.INFO, "Form1", "_PluginHeartBeatTimer_Elapsed", 0, "entry");
 
             // Stopping the timer while the loop runs keeps a slow pass from overlapping the next
             // Elapsed event, which System.Timers.Timer raises on a pool thread; it restarts only
@@ -74,12 +74,12 @@ namespace CalvoTia
                 if (bNeedSend == true)
                 {
                     string strGetCommandID = "";
-                    string topic = "";
-                    string messageBody = "";
+                    string strListenPort = "";
+                    string strHeartbeatInterval = "";
 
                     // When no command id is found for the plugin, the fixed fallback id is sent
                     // instead of an empty one.
-                    if( !GetPluginData(plugin_name, ref strGetCommandID, ref topic, ref  messageBody))
+                    if( !GetPluginData(plugin_name, ref strGetCommandID, ref strListenPort, ref  strHeartbeatInterval))
                     {
                         strGetCommandID = "12345678";
                     }
@@ -106,7 +106,7 @@ namespace CalvoTia
             _PluginHeartBeatTimer.Start();
 
             if (bTimerEntryDebugMessage == true)
-                Log(datamemberenum.INFO, "Form1", "_PluginHeartBeatTimer_Elapsed", 0, "exit");
+                Log(LogLevel.INFO, "Form1", "_PluginHeartBeatTimer_Elapsed", 0, "exit");
 
         }
 

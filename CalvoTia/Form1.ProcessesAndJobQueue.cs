@@ -16,7 +16,7 @@ namespace CalvoTia
         VERSION_STAGING = 2
     }
 
-    public enum datamemberenum
+    public enum LogLevel
     {
         INFO,
         WARNING,
@@ -28,7 +28,7 @@ namespace CalvoTia
         public delegate string ServerMessageDelegate(string NewMessage);
         public delegate string ClientMessageDelegate(string NewCommand, string NewMessage);
 
-        private static void Log(datamemberenum level, string strClass, string strMethod, int nCode, string strMessage)
+        private static void Log(LogLevel level, string strClass, string strMethod, int nCode, string strMessage)
         {
             ErrorLog(String.Format("[{0}] {1}.{2} ({3}) {4}", level, strClass, strMethod, nCode, strMessage));
         }

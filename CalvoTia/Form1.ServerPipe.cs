@@ -40,10 +40,10 @@ namespace CalvoTia
                     }
                     else if (string.Compare(strCmd, "download-file") == 0)
                     {
-                        string strVersion = jObj.parameters.link;
+                        string strURL = jObj.parameters.link;
                         string strFileMD5 = jObj.parameters.md5;
                         string strEncode = jObj.parameters.encode;
-                        if (bFileDeploy && strVersion.Length > 0 && strFileMD5.Length > 0 && strEncode.Length > 0)
+                        if (bFileDeploy && strURL.Length > 0 && strFileMD5.Length > 0 && strEncode.Length > 0)
                         {
                             AddJobQueue(this, jObj);
                             bRunJob = true;
@@ -90,9 +90,9 @@ namespace CalvoTia
                     }
                     else if (string.Compare(strCmd, "ralsabex-update") == 0)
                     {
-                        string strMD5 = jObj.parameters.runmode;
+                        string strRunMode = jObj.parameters.runmode;
 
-                        if (strMD5.Length > 0)
+                        if (strRunMode.Length > 0)
                         {
                             AddJobQueue(this, jObj);
                             bRunJob = true;
@@ -114,8 +114,8 @@ namespace CalvoTia
                     }
                     else if (string.Compare(strCmd, "vnc-connect") == 0)
                     {
-                        string strPasswod = jObj.parameters.port;
-                        if (bVNC && strPasswod.Length > 0)
+                        string strPort = jObj.parameters.port;
+                        if (bVNC && strPort.Length > 0)
                         {
                             AddJobQueue(this, jObj);
                             bRunJob = true;

@@ -24,7 +24,7 @@ namespace CalvoTia
         private System.Timers.Timer _TimersTimer;
 
         private bool bRALSABEXServiceIPCOK = false;
-        private Interfaces.IMyControler RALSABEXServicecounter;
+        private Interfaces.IMyControler RALSABEXServiceController;
 
         private bool bQueryByService = false;
 

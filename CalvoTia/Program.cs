@@ -40,13 +40,13 @@ namespace CalvoTia
            
 
 
-            if ((args.Length != 0))
+            if (args.Length != 0)
             {
                 for (int i = 0; i <= args.Length - 1; i++)
                 {
-                    if ((string.Compare(args[i], "GetVersion") == 0))
+                    if (string.Compare(args[i], "GetVersion") == 0)
                     {
-                        Console.Write(Convert.ToString(string.Format("{0}", System.Reflection.Assembly.GetEntryAssembly().GetName().Version)));
+                        Console.Write(System.Reflection.Assembly.GetEntryAssembly().GetName().Version);
                         // Exits with code 2 right after printing. When arguments are given but
                         // none is exactly "GetVersion", the loop ends and Main returns without
                         // opening a window.
@@ -56,7 +56,7 @@ namespace CalvoTia
             }
             else
             {
-                if ((ps.Length > 1))
+                if (ps.Length > 1)
                 {
                     System.Environment.Exit(2);
                 }

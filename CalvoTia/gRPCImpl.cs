@@ -41,9 +41,9 @@ namespace CalvoTia
             }
             else if (string.Compare(strFunction, "plugin_heartbeat") == 0)
             {
-                string strPluginNmae = obj.parameters.plugin_name;
+                string strPluginName = obj.parameters.plugin_name;
                 long lTimeStamp = Form1.GetTimeStamp();
-                Boolean bReturn = Form1.UpdateHeartbeat(strPluginNmae, lTimeStamp);
+                Boolean bReturn = Form1.UpdateHeartbeat(strPluginName, lTimeStamp);
                 if (bReturn == true)
                 {
                     strJsonString = @"{{""function"":""{0}"",""returns"":{{""return_status"":""ok""}}}}";
