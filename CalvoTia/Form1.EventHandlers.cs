@@ -348,7 +348,7 @@ namespace CalvoTia
 
         private void onlineUpdateSilentToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if ((bEdgeUpdate))
+            if (bEdgeUpdate)
             {
                 RunUpdateFromRALSABEXUpdater(true, true);
             }
@@ -420,7 +420,7 @@ namespace CalvoTia
 
         private void pictureBox_OnlineUpdate_Click(object sender, EventArgs e)
         {
-            if ((bEdgeUpdate))
+            if (bEdgeUpdate)
             {
                 RunUpdateFromRALSABEXUpdater(false,true);
             }

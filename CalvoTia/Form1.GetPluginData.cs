@@ -28,11 +28,11 @@ namespace CalvoTia
             { 
                 // string.Compare with no options is case-sensitive, so names must match exactly.
                 // The first matching entry wins and the loop stops there.
-                if(string.Compare((string)PluginData.data[i].plugin_name.ToString(), plugin_name) == 0)
+                if(string.Compare(PluginData.data[i].plugin_name.ToString(), plugin_name) == 0)
                 {
-                    subscription_id = (string)PluginData.data[i].subscription_id.ToString();
-                    listen_port = (string)PluginData.data[i].listen_port.ToString();
-                    heartbeat_interval = (string)PluginData.data[i].heartbeat_interval.ToString();
+                    subscription_id = PluginData.data[i].subscription_id.ToString();
+                    listen_port = PluginData.data[i].listen_port.ToString();
+                    heartbeat_interval = PluginData.data[i].heartbeat_interval.ToString();
                     result = true;
                     break;
                 }

@@ -71,7 +71,7 @@ namespace CalvoTia
 
             try
             {
-                var jsonStr = (string)JsonConvert.SerializeObject(PluginData);
+                string jsonStr = JsonConvert.SerializeObject(PluginData);
 
                 File.WriteAllText(path, jsonStr);
                 result = true;

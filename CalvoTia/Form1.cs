@@ -242,7 +242,7 @@ namespace CalvoTia
 
             tvi.hItem = node.Handle;
             tvi.mask = TVIF_STATE;
-            tvi.stateMask = (int)TVIS_STATEIMAGEMASK;
+            tvi.stateMask = TVIS_STATEIMAGEMASK;
             tvi.state = 0;
             SendMessage(tvw.Handle, TVM_SETITEM,
                         IntPtr.Zero, ref tvi);

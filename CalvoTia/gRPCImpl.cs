@@ -57,7 +57,7 @@ namespace CalvoTia
             }
             else if (string.Compare(strFunction, "status_report") == 0)
             {
-                String str = JsonConvert.SerializeObject(obj.parameters.status_message);
+                String strStatusMessage = JsonConvert.SerializeObject(obj.parameters.status_message);
                 string strPluginName = obj.parameters.plugin_name;
                 string strSubID = "";
                 string strListenPort = "";
@@ -67,7 +67,7 @@ namespace CalvoTia
                     strSubID = "12345678";
                 }
 
-                String strIOT = String.Format("{{\"device_id\":\"{0}\",\"message\":\"plugin_status_report_job\",\"timestamp\":\"{1}\",\"data\":{{\"command_id\":\"{2}\",\"status_code\":{3}}}}}", Form1.strSerialNumber, Form1.GetTimeStamp(), strSubID, str);
+                String strIOT = String.Format("{{\"device_id\":\"{0}\",\"message\":\"plugin_status_report_job\",\"timestamp\":\"{1}\",\"data\":{{\"command_id\":\"{2}\",\"status_code\":{3}}}}}", Form1.strSerialNumber, Form1.GetTimeStamp(), strSubID, strStatusMessage);
 
                 Form1.SendIOTMessage(strIOT);
 
@@ -76,7 +76,7 @@ namespace CalvoTia
             }
             else if (string.Compare(strFunction, "plugin_message") == 0)
             {
-                String str = JsonConvert.SerializeObject(obj.parameters.plugin_message);
+                String strPluginMessage = JsonConvert.SerializeObject(obj.parameters.plugin_message);
                 string strPluginName = obj.parameters.plugin_name;
                 string strSubID = "";
                 string strListenPort = "";
@@ -86,7 +86,7 @@ namespace CalvoTia
                     strSubID = "12345678";
                 }
 
-                String strIOT = String.Format("{{\"device_id\":\"{0}\",\"message\":\"plugin_message_job\",\"timestamp\":\"{1}\",\"data\":{{\"command_id\":\"{2}\",\"plugin_messages\":{3}}}}}", Form1.strSerialNumber, Form1.GetTimeStamp(), strSubID, str);
+                String strIOT = String.Format("{{\"device_id\":\"{0}\",\"message\":\"plugin_message_job\",\"timestamp\":\"{1}\",\"data\":{{\"command_id\":\"{2}\",\"plugin_messages\":{3}}}}}", Form1.strSerialNumber, Form1.GetTimeStamp(), strSubID, strPluginMessage);
 
                 Form1.SendIOTMessage(strIOT);
 
@@ -95,9 +95,9 @@ namespace CalvoTia
             }
             else if (string.Compare(strFunction, "sendiotmessage") == 0)
             {                
-                String str = JsonConvert.SerializeObject(obj.parameters.iotmessage).Replace("#SERIALNUMBER", Form1.strSerialNumber);
+                String strIOTMessage = JsonConvert.SerializeObject(obj.parameters.iotmessage).Replace("#SERIALNUMBER", Form1.strSerialNumber);
                 String strLocalTime = String.Format("{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.ToUniversalTime());
-                String strDateTime = str.Replace("#DATETIME", strLocalTime);
+                String strDateTime = strIOTMessage.Replace("#DATETIME", strLocalTime);
                 Int64 timeStamp = Form1.GetTimeStamp();
                 String strTimeStamp = String.Format("{0}", timeStamp);
                 Form1.SendIOTMessage(strDateTime.Replace("#TIMESTAMP", strTimeStamp));
