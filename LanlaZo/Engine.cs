@@ -22,7 +22,7 @@ namespace LanlaZo
         List<String> nameList { get; set; }
 
         /// <summary>
-        /// Identifier List
+        /// Package Version List
         /// </summary> 
         [DispId(1)]
         [Description("Identifier List")]
@@ -172,7 +172,7 @@ namespace LanlaZo
                 try
                 {
                     JObject o = JObject.Parse(jsonbuff);
-                    int tmp_count = o["count"].Value<int>();
+                    int nItemCount = o["count"].Value<int>();
                     // All three lists are cleared together so that index i refers to the same
                     // package in each.
                     nameList.Clear();
@@ -181,7 +181,7 @@ namespace LanlaZo
 
                     JArray items = o["data"].Value<JArray>();
 
-                    for (int i = 0; i < tmp_count; i++)
+                    for (int i = 0; i < nItemCount; i++)
                     {
                         JObject item = items[i].Value<JObject>();
                         // A null "name" value formats to an empty string, which keeps the three
@@ -193,7 +193,7 @@ namespace LanlaZo
                     // The count is taken only once every item is in the lists; if the lists are
                     // null because Initialize was never called, or an item is missing or fails to
                     // parse, the method returns 0.
-                    count = tmp_count;
+                    count = nItemCount;
                 }
                 catch (Exception e)
                 {
