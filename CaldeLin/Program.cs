@@ -47,7 +47,7 @@ namespace CaldeLin
 		static int InitState = 0;
 		static int nAutoParingInterval = 10;
 		static int nAutoParingCount = 0;
-		static bool bLanuchBySystemAccount = false;
+		static bool bLaunchBySystemAccount = false;
 		static bool bAllowRunByUserAccount = true;
 		public delegate string ServerMessageDelegate(string NewMessage);
 		public delegate string ClientMessageDelegate(string NewCommand,string NewMessage);
@@ -128,8 +128,7 @@ namespace CaldeLin
 		static bool WriteParingConfigFile()
         {
 			bool bResult = false;
-			string strFilePath1 = Environment.SystemDirectory + "\\fecpar.cfg";
-			string strFilePath2= Environment.SystemDirectory + "\\temp3.fecdes";
+			string strFilePath = Environment.SystemDirectory + "\\fecpar.cfg";
 
 			try
             {
@@ -137,7 +136,7 @@ namespace CaldeLin
 				string strTmp = string.Format("{{'paringConfig':{{'autoParing':'{0}','pared':'yes','ssid':{1},'key':{2},'xml':'{3}'}}}}", strConfigAutoParing, JsonConvert.ToString(strConfigSSID, '\''), JsonConvert.ToString(strConfigKey, '\''), strXml);
 
 
-				System.IO.File.WriteAllText(strFilePath1, strTmp);
+				System.IO.File.WriteAllText(strFilePath, strTmp);
 				bGotConfigFile = true;
 				bResult = true;
 			}
@@ -151,14 +150,13 @@ namespace CaldeLin
 		static bool GetParingConfigFile()
 		{
 			bool bResult = false;
-			string strFilePath1 = Environment.SystemDirectory + "\\fecpar.cfg";
-			string strFilePath2 = Environment.SystemDirectory + "\\temp3.fecdes";
+			string strFilePath = Environment.SystemDirectory + "\\fecpar.cfg";
 
-			if (System.IO.File.Exists(strFilePath1) == true)
+			if (System.IO.File.Exists(strFilePath) == true)
 			{
 				try
 				{
-					dynamic json = JsonConvert.DeserializeObject(System.IO.File.ReadAllText(strFilePath1));
+					dynamic json = JsonConvert.DeserializeObject(System.IO.File.ReadAllText(strFilePath));
 					strConfigAutoParing = json.paringConfig.autoParing;
 					strConfigPared = json.paringConfig.pared;
 					strConfigSSID = json.paringConfig.ssid;
@@ -179,8 +177,7 @@ namespace CaldeLin
 		}
 		static string ConvertHexString(string strInput)
 		{
-			string HexStr = BitConverter.ToString(Encoding.Default.GetBytes(strInput)).Replace("-", "");
-			return HexStr;
+			return BitConverter.ToString(Encoding.Default.GetBytes(strInput)).Replace("-", "");
 		}
 		static void InitServerNamePipe()
 		{
@@ -216,7 +213,7 @@ namespace CaldeLin
                     string strHexString = ConvertHexString(strRemoteSSID);
                     strRemoteXmlProfile = string.Format("<?xml version=\"1.0\"?><WLANProfile xmlns=\"http://www.microsoft.com/networking/WLAN/profile/v1\"><name>{0}</name><SSIDConfig><SSID><hex>{1}</hex><name>{0}</name></SSID></SSIDConfig><connectionType>ESS</connectionType><connectionMode>auto</connectionMode><MSM><security><authEncryption><authentication>WPA2PSK</authentication><encryption>AES</encryption><useOneX>false</useOneX></authEncryption><sharedKey><keyType>passPhrase</keyType><protected>false</protected><keyMaterial>{2}</keyMaterial></sharedKey></security></MSM></WLANProfile>", System.Security.SecurityElement.Escape(strRemoteSSID), strHexString, System.Security.SecurityElement.Escape(strRemoteKey));
 
-                    strResult = string.Format("{{command_id:'abc12345',command:'connect-ap',result:{{'return':'ok'}}}}", new object[]{ });
+                    strResult = "{command_id:'abc12345',command:'connect-ap',result:{'return':'ok'}}";
 					bReceiveRemoteCommand = true;
 				}
 				else if (String.Compare(strCommand, "delay-connect-ap") == 0)
@@ -282,8 +279,7 @@ namespace CaldeLin
             {
 				foreach (WlanClient.WlanInterface wlanIface in client.Interfaces)
 				{
-					Wlan.WlanInterfaceState a = Wlan.WlanInterfaceState.Connected;
-					if (wlanIface.InterfaceState == a)
+					if (wlanIface.InterfaceState == Wlan.WlanInterfaceState.Connected)
 					{
                         Wlan.Dot11Ssid ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
 						strResult = GetStringForSSID(ssid);
@@ -348,11 +344,10 @@ namespace CaldeLin
 			try {
 				foreach (WlanClient.WlanInterface wlanIface in client.Interfaces)
 				{
-					Wlan.WlanInterfaceState a = Wlan.WlanInterfaceState.Connected;
-					if (wlanIface.InterfaceState == a)
+					if (wlanIface.InterfaceState == Wlan.WlanInterfaceState.Connected)
 					{
-						Wlan.Dot11Ssid ssidd = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-						Console.WriteLine("CurrentConnection  {0}.", GetStringForSSID(ssidd));
+						Wlan.Dot11Ssid ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+						Console.WriteLine("CurrentConnection  {0}.", GetStringForSSID(ssid));
 					}
 					Console.WriteLine("DisconnectWifi & DeleteProfile....");
 					DisconnectWifi();
@@ -361,13 +356,12 @@ namespace CaldeLin
 					Console.WriteLine("Set Profile.....and Connect.....");
 					wlanIface.SetProfile(Wlan.WlanProfileFlags.AllUser, strXmlProfile, true);
 					wlanIface.ConnectSynchronously(Wlan.WlanConnectionMode.Profile, Wlan.Dot11BssType.Any, strSSID, 10000);
-					if (a == wlanIface.InterfaceState)
+					if (wlanIface.InterfaceState == Wlan.WlanInterfaceState.Connected)
 					{
 						Console.WriteLine("ConnectionComplete.....");
-						WlanClient.WlanInterface newWifiNetWork = wlanIface;
-                        Wlan.Dot11Ssid newWifiSes = newWifiNetWork.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-						Console.WriteLine("CurrentConnection  {0}.", GetStringForSSID(newWifiSes));
-						if ( String.Compare(GetStringForSSID(newWifiSes), strSSID) == 0)
+                        Wlan.Dot11Ssid newSsid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+						Console.WriteLine("CurrentConnection  {0}.", GetStringForSSID(newSsid));
+						if ( String.Compare(GetStringForSSID(newSsid), strSSID) == 0)
                         {
 							Console.WriteLine("Connect to {0} OK", strSSID);
 							bResult = true;
@@ -445,7 +439,7 @@ namespace CaldeLin
 						{
 							if (String.Compare(strParingStatus, "Connected") == 0)
 							{
-								string strEvt = string.Format("{{command_id:'abc12345',command:'update-smartparing',parameters:{{'paringStatus':'disconnect','message':''}}}}", new object[] { });
+								string strEvt = "{command_id:'abc12345',command:'update-smartparing',parameters:{'paringStatus':'disconnect','message':''}}";
 								_pipeClient.SendAndGet(strEvt, "CalvoTiaPipe", 100);
 								strParingStatus = "Disconnected";
 								Console.WriteLine("Now Disconnected....");
@@ -526,14 +520,14 @@ namespace CaldeLin
 		{
 			ErrorLog(string.Format("CaldeLin Program Start....."));
 			if (WindowsIdentity.GetCurrent().Name.IndexOf("SYSTEM") >= 0) {
-				bLanuchBySystemAccount = true;
+				bLaunchBySystemAccount = true;
 			}
 			if (WindowsIdentity.GetCurrent().Name.IndexOf("Sys") >= 0)
 			{
-				bLanuchBySystemAccount = true;
+				bLaunchBySystemAccount = true;
 			}
 			ErrorLog(string.Format("Run by {0} account", WindowsIdentity.GetCurrent().Name));
-			if ((bLanuchBySystemAccount == false) &&
+			if ((bLaunchBySystemAccount == false) &&
 				(bAllowRunByUserAccount == false))
 			{
 				ErrorLog(string.Format("CaldeLin Program Exit, Current not support launch by user account !!!!!!!! PID={0}", System.Diagnostics.Process.GetCurrentProcess().Id));
