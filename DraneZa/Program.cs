@@ -37,13 +37,13 @@ namespace DraneZa
                     DateTime timeStamp = local.ToUniversalTime();
                     // Writes UTC as "yyyy-MM-dd HH:mm:ss", e.g. 2024-03-05 14:07:09, which
                     // set_time reads back and hands to SetSystemTime as UTC.
-                    string NowTime = string.Format("{0:0000}-{1:00}-{2:00} {3:00}:{4:00}:{5:00}", timeStamp.Year, timeStamp.Month, timeStamp.Day, timeStamp.Hour, timeStamp.Minute, timeStamp.Second);
-                    PrintToFile(NowTime, args[1]);
+                    string strNowTime = string.Format("{0:0000}-{1:00}-{2:00} {3:00}:{4:00}:{5:00}", timeStamp.Year, timeStamp.Month, timeStamp.Day, timeStamp.Hour, timeStamp.Minute, timeStamp.Second);
+                    PrintToFile(strNowTime, args[1]);
                     return;
                 }
                 else if (string.Compare(args[0], "set_time") == 0)
                 {
-                    SetSystemTime(System.IO.Directory.GetCurrentDirectory(), args[1]);
+                    SetSystemTimeFromFile(System.IO.Directory.GetCurrentDirectory(), args[1]);
                     return;
                 }
             }
@@ -58,11 +58,10 @@ namespace DraneZa
             string CurrentDir = System.IO.Directory.GetCurrentDirectory();          
             string path = string.Format("{0}\\{1}", CurrentDir, Filename);
             System.IO.File.WriteAllText(path, content);
-            return;
         }
 
 
-        static void SetSystemTime(string CurrentDir, string Filename)
+        static void SetSystemTimeFromFile(string CurrentDir, string Filename)
         {
             string path = string.Format("{0}\\{1}", CurrentDir, Filename);
 
@@ -87,8 +86,6 @@ namespace DraneZa
                 }
                                
             }
- 
-            return;
         }
     }
 }
