@@ -4,7 +4,7 @@ using System.IO.Pipes;
 namespace PipesServerTest
 {
     /// <summary>
-    /// Takes only the reply and returns a string.
+    /// Takes the message a client sent and returns the reply.
     /// </summary>
-    public delegate string DelegateMessageServer(string Reply);
+    public delegate string DelegateMessageServer(string Message);
 }

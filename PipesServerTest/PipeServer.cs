@@ -63,10 +63,10 @@ namespace PipesServerTest
               
               byte[] buffer = new byte[4096];
               //唸入
-              int added = pipeServer.Read(buffer, 0, 4096);
-              string sReturn = Encoding.UTF8.GetString(buffer, 0, added);
+              int nRead = pipeServer.Read(buffer, 0, 4096);
+              string strRequest = Encoding.UTF8.GetString(buffer, 0, nRead);
 
-                string strReply = PipeMessage(sReturn);
+                string strReply = PipeMessage(strRequest);
 
                 //回傳
                 byte[] buffer2 = Encoding.UTF8.GetBytes(strReply ?? "");
